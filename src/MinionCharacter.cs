@@ -1,0 +1,19 @@
+using UnityEngine;
+using DragonBones;
+using UnityEngine.UI;
+using BitStrap;
+
+/// <summary>
+/// Minion that shrinks when created with a version.
+/// </summary>
+public class MinionCharacter : EnemyCharacter {
+    public override void Create(int DeadWeaponGiveAwayName = 0, int DeadWeaponGivAwayCount = 0, float moreHealth=0f,string version="", bool positionOverride=false)
+    {
+        base.Create(DeadWeaponGiveAwayName, DeadWeaponGivAwayCount, moreHealth,version, positionOverride);
+        // Any non-empty version scales the minion to 80% size.
+        if(version!=string.Empty)
+        {
+            transform.localScale=new Vector3(0.8f, 0.8f, 0.8f);
+        }
+    }
+}

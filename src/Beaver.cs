@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameCore;
 
 /// <summary>
 /// Blocks and attacks only enemies on the ground; flying enemies pass through.

@@ -3,8 +3,10 @@ using BitStrap;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using UnityEngine.SocialPlatforms;
 using DG.Tweening;
+
+public delegate void GiveAwayWeaponEvent(int count);
+public delegate void GiveAwayWeaponCollectEvent(string paramName, Transform giveAway);
 
 /// <summary>
 /// A drop's payload: coins, health, potions, an NPC unlock or a weapon, named by paramName.

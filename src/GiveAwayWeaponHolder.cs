@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using DragonBones;
 
+public delegate void GiveAwayWeaponHolderEvent(Weapon weapon);
+
 /// <summary>
 /// A floating tappable container for a GiveAwayWeapon; it needs a collider to be tapped.
 /// </summary>

@@ -5,6 +5,8 @@ using BitStrap;
 using DG.Tweening;
 using UnityEngine.UI;
 
+public delegate void HudUIEvent();
+
 /// <summary>
 /// In-round HUD: health bar, coin and potion counters, quiver display and enemy progress bar.
 /// </summary>

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GameUtils;
 /// <summary>
 /// Main menu UI.
 /// </summary>

@@ -1,0 +1,6 @@
+using System;
+
+public class EnemyStats
+{
+	public int Total { get { throw new NotImplementedException (); } }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What the elixir cards see of an ally.
+/// </summary>
+public interface INPCCharacter
+{
+	int Cost { get; }
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+public class NPCHudUI : MonoBehaviour
+{
+	public float CurrentMilkPorgress { get { throw new NotImplementedException (); } }
+	public void Show () { throw new NotImplementedException (); }
+	public void Hide () { throw new NotImplementedException (); }
+}

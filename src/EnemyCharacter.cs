@@ -27,6 +27,8 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 	public double Damage { get { throw new NotImplementedException (); } }
 	public void EnableForHit () { throw new NotImplementedException (); }
 	public void ShowEffect (bool show) { throw new NotImplementedException (); }
+	public bool HitEnabled { get { throw new NotImplementedException (); } }
+	public void TakeDamage (double damage, Weapon weapon) { throw new NotImplementedException (); }
 
 	public virtual void Initialize (int id, string name, double health, bool canFly, double speed, double interval, double damage, double stopAt, bool canShoot, int coins, int elixierPoints) { throw new NotImplementedException (); }
 	public virtual void Create (int DeadWeaponGiveAwayName = 0, int DeadWeaponGivAwayCount = 0, float moreHealth = 0, string version = "", bool positionOverride = false) { throw new NotImplementedException (); }

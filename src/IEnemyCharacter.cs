@@ -8,4 +8,5 @@ public interface IEnemyCharacter
 	double Damage { get; }
 	void EnableForHit ();
 	void ShowEffect (bool show);
+	void TakeDamage (double damage, Weapon weapon);
 }

@@ -21,6 +21,7 @@ public class NPCCharacter : MonoBehaviour, INPCCharacter
 	public int Level { get { throw new NotImplementedException (); } set { throw new NotImplementedException (); } }
 	public string SubTitle { get { throw new NotImplementedException (); } }
 	public string Description { get { throw new NotImplementedException (); } }
+	public void TakeDamage (double damage) { throw new NotImplementedException (); }
 
 	protected virtual void AnimationEventHandler (string type, EventObject eventObject) { throw new NotImplementedException (); }
 	protected virtual void OnTriggerEnter2D (Collider2D other) { throw new NotImplementedException (); }

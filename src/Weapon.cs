@@ -20,5 +20,6 @@ public class Weapon
 	public int RequiredCoinsForAmmoCountChange { get { throw new NotImplementedException (); } }
 	public int RequiredCoinsForLevelupgrade { get { throw new NotImplementedException (); } }
 	public bool CanUpgradeLevel { get { throw new NotImplementedException (); } }
+	public double Damage { get { throw new NotImplementedException (); } }
 	public void UpdateCount () { throw new NotImplementedException (); }
 }

@@ -1,7 +1,18 @@
-using System;
 using UnityEngine;
+using DG.Tweening;
 
+/// <summary>
+/// One floating text of the MessagePool: shows "+message", floats up and hides itself again.
+/// </summary>
 public class CallBackScript : MonoBehaviour
 {
-	public void Tween (string message) { throw new NotImplementedException (); }
+	[SerializeField]
+	TextMesh text;
+
+	public void Tween (string message)
+	{
+		text.text = "+" + message;
+		gameObject.SetActive (true);
+		transform.DOMoveY (transform.position.y + 1f, 1f).OnComplete (() => gameObject.SetActive (false));
+	}
 }

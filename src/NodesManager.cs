@@ -71,6 +71,7 @@ public class NodesManager
 	/// <param name="score">Attempted score.</param>
 	public void ClearNode (int selectedLevel, int score, bool levelCleared)
 	{
+		UpdateNode (selectedLevel, levelCleared, score);
 	}
 
 	public void UpdateNode (int id, bool cleared, int stars = 0)

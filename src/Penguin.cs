@@ -1,8 +1,36 @@
+using System.Collections;
 using UnityEngine;
 
 public delegate void PenguinEvent (bool freezed);
 
+/// <summary>
+/// A thrown Penguin: it freezes the enemies (PenguinFreezed(true)) for freezeTime seconds, then
+/// thaws them (PenguinFreezed(false)) and is gone.
+/// </summary>
 public class Penguin : MonoBehaviour
 {
 	public static event PenguinEvent PenguinFreezed;
+
+	[SerializeField]
+	float freezeTime = 5f;
+
+	bool freezing;
+
+	IEnumerator Start ()
+	{
+		freezing = true;
+		if (PenguinFreezed != null) {
+			PenguinFreezed (true);
+		}
+		yield return new WaitForSeconds (freezeTime);
+		Destroy (gameObject);
+	}
+
+	/// <summary>Also thaws when the round's clean-up removes the penguin early.</summary>
+	void OnDestroy ()
+	{
+		if (freezing && PenguinFreezed != null) {
+			PenguinFreezed (false);
+		}
+	}
 }

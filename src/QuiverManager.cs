@@ -1,12 +1,46 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
+/// <summary>
+/// The clip of one quivered weapon on the HUD; the object is named after the weapon.
+/// </summary>
 public class QuiverManager : MonoBehaviour
 {
-	public int MaxQuiver { get { throw new NotImplementedException (); } }
-	public int QuiverCounter { get { throw new NotImplementedException (); } }
-	public void InitializeData () { throw new NotImplementedException (); }
-	public void OnWeaponThrow () { throw new NotImplementedException (); }
-	public void QuiverFiller () { throw new NotImplementedException (); }
-	public void UpdateQuivers () { throw new NotImplementedException (); }
+	[SerializeField]
+	Text countText;
+
+	Weapon weapon;
+
+	public int MaxQuiver { get; private set; }
+	public int QuiverCounter { get; private set; }
+
+	/// <summary>Takes the clip size of the weapon named like this object and fills the clip.</summary>
+	public void InitializeData ()
+	{
+		weapon = WeaponsManager.Instance.GetWeaponByName (name);
+		MaxQuiver = weapon.TotalQuever;
+		QuiverFiller ();
+	}
+
+	public void OnWeaponThrow ()
+	{
+		if (QuiverCounter > 0) {
+			QuiverCounter--;
+		}
+		UpdateQuivers ();
+	}
+
+	/// <summary>Fills the clip; a limited weapon gets no more than its Count.</summary>
+	public void QuiverFiller ()
+	{
+		QuiverCounter = weapon.Unlimited ? MaxQuiver : System.Math.Min (MaxQuiver, weapon.Count);
+		UpdateQuivers ();
+	}
+
+	public void UpdateQuivers ()
+	{
+		if (countText != null) {
+			countText.text = QuiverCounter + "/" + MaxQuiver;
+		}
+	}
 }

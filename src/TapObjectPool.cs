@@ -1,8 +1,16 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// Holds the multikill animation prefab that MainChar instantiates.
+/// </summary>
 public class TapObjectPool : MonoBehaviour
 {
+	public static TapObjectPool Instance { get; private set; }
+
 	public GameObject multikillObject;
-	public static TapObjectPool Instance { get { throw new NotImplementedException (); } }
+
+	void Awake ()
+	{
+		Instance = this;
+	}
 }

@@ -123,7 +123,7 @@ public static class Commands
 		}
 	}
 
-	/// <summary>Prints the active objects under path (or every scene root) with what they show.</summary>
+	/// <summary>Prints the active objects under path (or every scene root) with what they show, and where field objects are.</summary>
 	static void Show (string path, TextWriter output)
 	{
 		if (path.Length > 0) {
@@ -159,6 +159,10 @@ public static class Commands
 				// A finished animation holds its last frame.
 				DragonBones.Animation animation = armature.armature.animation;
 				line.Append (" anim=" + animation.lastAnimationName + (animation.isPlaying ? "" : " (done)"));
+			} else if (c is Collider2D) {
+				// Field objects that taps and shots can reach
+				Vector3 p = go.transform.position;
+				line.Append (string.Format (CultureInfo.InvariantCulture, " at {0:0.#} {1:0.#}", p.x, p.y));
 			} else if (c is Animator animator && animator.stateName != null) {
 				line.Append (" state=" + animator.stateName);
 			}

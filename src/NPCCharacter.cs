@@ -95,6 +95,7 @@ public class NPCCharacter : MonoBehaviour, INPCCharacter
 		EnemyCharacter.Enemykilled += OnEnemyKilledHandler;
 		HudUI.GAME_PAUSED += OnGamePausedHandler;
 		PauseUI.GAME_UN_PAUSED += OnGameUnPausedHandler;
+		CardFoundHandler.GAME_PAUSED += OnCardFoundHandler;
 	}
 
 	void Start ()
@@ -212,11 +213,19 @@ public class NPCCharacter : MonoBehaviour, INPCCharacter
 		animator.timeScale = 1f;
 	}
 
+	// The card-found animation stops the fight while it plays.
+	void OnCardFoundHandler (bool cardPaused)
+	{
+		paused = cardPaused;
+		animator.timeScale = cardPaused ? 0f : 1f;
+	}
+
 	void OnDestroy ()
 	{
 		EnemyCharacter.Enemykilled -= OnEnemyKilledHandler;
 		HudUI.GAME_PAUSED -= OnGamePausedHandler;
 		PauseUI.GAME_UN_PAUSED -= OnGameUnPausedHandler;
+		CardFoundHandler.GAME_PAUSED -= OnCardFoundHandler;
 		if (_armatureComponent != null) {
 			_armatureComponent.RemoveEventListener (EventObject.LOOP_COMPLETE, AnimationEventHandler);
 		}

@@ -26,6 +26,10 @@ public class NPCHudUI : MonoBehaviour
 		NPCCard.NPCCard_Clicked += OnNPCCardClickedHandler;
 		HudUI.GAME_PAUSED += OnGamePausedHandler;
 		PauseUI.GAME_UN_PAUSED += OnGameUnPausedHandler;
+		CardFoundHandler.GAME_PAUSED += OnCardFoundHandler;
+		// Leaving or replaying a round from the pause popup empties the cards.
+		PauseUI.SHOW_MAIN_MENU += Hide;
+		PauseUI.REPLAY += Hide;
 	}
 
 	/// <summary>Elixir gathered since the HUD was shown.</summary>
@@ -38,7 +42,6 @@ public class NPCHudUI : MonoBehaviour
 				card.Activate = true;
 			}
 		}
-		paused = false;
 		tutorial = TutorialHandler.Instance.GetUnfinishedTutorialById (4);
 		StopCoroutine ("FillOverTime");
 		StartCoroutine ("FillOverTime");
@@ -51,6 +54,7 @@ public class NPCHudUI : MonoBehaviour
 			card.Reset ();
 		}
 		currentMilkProgress = 0;
+		paused = false;
 		tutorial = null;
 		tutorialCard = null;
 	}
@@ -118,10 +122,18 @@ public class NPCHudUI : MonoBehaviour
 		paused = false;
 	}
 
+	void OnCardFoundHandler (bool cardPaused)
+	{
+		paused = cardPaused;
+	}
+
 	void OnDestroy ()
 	{
 		NPCCard.NPCCard_Clicked -= OnNPCCardClickedHandler;
 		HudUI.GAME_PAUSED -= OnGamePausedHandler;
 		PauseUI.GAME_UN_PAUSED -= OnGameUnPausedHandler;
+		CardFoundHandler.GAME_PAUSED -= OnCardFoundHandler;
+		PauseUI.SHOW_MAIN_MENU -= Hide;
+		PauseUI.REPLAY -= Hide;
 	}
 }

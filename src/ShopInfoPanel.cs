@@ -287,6 +287,7 @@ public class ShopInfoPanel : MonoBehaviour {
                 // Coins are deducted before unlocking; nothing restores them if the unlock fails.
                 GameData.Instance.Coins -= w.BuyCost;
                 WeaponsManager.Instance.UnlockWeapons(w, true);
+                buyTitleText.text = "Buy";
                 ShowInfo(_categorie, _itemName, w.SubTitle, w.Count + "", w.CurrentLevel, w.Description);
 
                 PlayEffect();

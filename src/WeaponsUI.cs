@@ -107,15 +107,18 @@ public class WeaponsUI : MonoBehaviour
 
 	void OnTutorialEnd (bool started)
 	{
-		if (hints == 1) {
+		if (hints == 1 && mainChar != null) {
 			hints = 2;
 			ShowHints ();
 		}
 	}
 
-	/// <summary>A primary slot's button: switches to its weapon (and completes hint 3).</summary>
+	/// <summary>A primary slot's button: switches to its weapon (and completes hint 3) during a round.</summary>
 	public void SwitchWeapon (int slot)
 	{
+		if (mainChar == null) {
+			return;
+		}
 		if (TutorialHandler.Instance.GetUnfinishedTutorialById (3) != null) {
 			TutorialHandler.Instance.Complete (3);
 		}
@@ -124,9 +127,12 @@ public class WeaponsUI : MonoBehaviour
 		}
 	}
 
-	/// <summary>Picks up the icon of a secondary slot whose weapon has ammo.</summary>
+	/// <summary>Picks up the icon of a secondary slot whose weapon has ammo, during a round.</summary>
 	public void BeginDrag (Transform slot)
 	{
+		if (mainChar == null) {
+			return;
+		}
 		dragged = WeaponsManager.Instance.GetWeaponByName (weapons [slots.IndexOf (slot)]);
 		if (dragged != null && dragged.Count > 0) {
 			currentDrag = Instantiate (slot.Find ("Icon").gameObject, slot.position, Quaternion.identity);

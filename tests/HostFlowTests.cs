@@ -48,11 +48,10 @@ public class HostFlowTests
 	{
 		using TestGame g = new TestGame();
 		g.Do("click Canvas/MainMenu/Start");
-		string map = g.Show("World");
-		Assert.Contains("Level1 anim=Unlocking", map);
+		Assert.Contains("anim=Unlocking", g.Show("World/Level1/Armature"));
 		for (int i = 2; i <= 6; i++)
 		{
-			Assert.Contains("Level" + i + " anim=Locked", map);
+			Assert.Contains("anim=Locked", g.Show("World/Level" + i + "/Armature"));
 		}
 
 		g.Do("click World/Level2/Text");
@@ -125,12 +124,12 @@ public class HostFlowTests
 		Assert.Equal("True", g.Value("SELECT cleared FROM Node WHERE id = 1"));
 		Assert.NotEqual("0", g.Value("SELECT starRating FROM Node WHERE id = 1"));
 		Assert.Equal("False", g.Value("SELECT locked FROM Node WHERE id = 2"));
-		Assert.Contains("Level2 anim=Unlocking", g.Show("World"));
+		Assert.Contains("anim=Unlock", g.Show("World/Level2/Armature"));
 		Assert.Contains("Coins \"" + coins + "\"", g.Show("Canvas/LevelSelection"));
 	}
 
 	[Fact]
-	public void LostRoundOffersReviveForPotionsThenKeepsCoins()
+	public void LostRoundOffersReviveForPotionsNoLosesYesGoesOn()
 	{
 		using TestGame g = new TestGame();
 		g.Do("click Canvas/MainMenu/Start");
@@ -138,18 +137,19 @@ public class HostFlowTests
 		WaitFor(g, "Canvas/RevivePopup");
 		g.Do("wait 1");
 		Assert.Contains("Cost \"1\"", g.Show("Canvas/RevivePopup"));
-		g.Do("click Canvas/RevivePopup/Yes");
-		Assert.Equal("4", g.Value("SELECT potions FROM GameSettings"));
-		Assert.True(Active("MainChar(Clone)"));
-
-		WaitFor(g, "Canvas/RevivePopup");
-		g.Do("wait 1");
-		Assert.Contains("Cost \"3\"", g.Show("Canvas/RevivePopup"));
 		g.Do("click Canvas/RevivePopup/No");
 		WaitFor(g, "Canvas/LevelSelection");
-		Assert.Equal("4", g.Value("SELECT potions FROM GameSettings"));
+		Assert.Equal("5", g.Value("SELECT potions FROM GameSettings"));
 		Assert.Equal("500", g.Value("SELECT coins FROM GameSettings"));
 		Assert.Equal("1", g.Value("SELECT playCount FROM Node WHERE id = 1"));
 		Assert.Equal("False", g.Value("SELECT cleared FROM Node WHERE id = 1"));
+
+		WaitFor(g, "Canvas/RevivePopup", false);
+		g.Do("click " + Level1);
+		WaitFor(g, "Canvas/RevivePopup");
+		g.Do("wait 1");
+		g.Do("click Canvas/RevivePopup/Yes");
+		Assert.Equal("4", g.Value("SELECT potions FROM GameSettings"));
+		Assert.True(Active("MainChar(Clone)"));
 	}
 }

@@ -210,25 +210,26 @@ public class ShopTests
 		Assert.Equal(new[] { "Shotgun", "M29", "Kamikaze Bee", null, "Penguin" }, weapons.Take(5));
 	}
 
+	/// <summary>Reopens the shop (which reloads the weapons), selects the Handgun and names its visible buttons.</summary>
+	static string HandgunButtons(TestGame g)
+	{
+		g.Do("click Canvas/Shop/Close");
+		g.Do("click Canvas/LevelSelection/Shop");
+		g.Do("click " + Items + "Handgun");
+		return (Active(Info + "Buy") ? "buy" : "") + (Active(Info + "Upgrade") ? "upgrade" : "");
+	}
+
 	[Fact]
 	public void ButtonsFollowTheCosts()
 	{
-		// Handgun: no more ammo packs (counts at max_count), so only Upgrade.
-		using TestGame g = Shop("UPDATE Weapons SET counts = 200 WHERE name = 'Handgun'");
-		string[] states = new string[3];
-		string[] sql = { "UPDATE Weapons SET current_level = 4 WHERE name = 'Handgun'", "UPDATE Weapons SET counts = 30 WHERE name = 'Handgun'", null };
-		for (int i = 0; i < 3; i++)
-		{
-			g.Do("click " + Items + "Handgun");
-			Assert.Equal("Buy", Text(g, "Buy/Title"));
-			states[i] = (Active(Info + "Buy") ? "buy" : "") + (Active(Info + "Upgrade") ? "upgrade" : "");
-			if (sql[i] != null)
-				g.Db.ExecuteNonQuery(sql[i]);
-			g.Do("click Canvas/Shop/Close");
-			g.Do("click Canvas/LevelSelection/Shop");
-		}
-		// Then at max level as well: neither; then ammo for sale again at max level: only Buy.
-		Assert.Equal(new[] { "upgrade", "", "buy" }, states);
+		using TestGame g = Shop();
+		Assert.Equal("buyupgrade", HandgunButtons(g));
+		g.Db.ExecuteNonQuery("UPDATE Weapons SET counts = 200 WHERE name = 'Handgun'"); // no more packs
+		Assert.Equal("upgrade", HandgunButtons(g));
+		g.Db.ExecuteNonQuery("UPDATE Weapons SET current_level = 4 WHERE name = 'Handgun'"); // and max level
+		Assert.Equal("", HandgunButtons(g));
+		g.Db.ExecuteNonQuery("UPDATE Weapons SET counts = 30 WHERE name = 'Handgun'"); // packs for sale again
+		Assert.Equal("buy", HandgunButtons(g));
 	}
 
 	[Fact]

@@ -469,7 +469,7 @@ public class MainChar : MonoBehaviour
 	private void Update()
 	{
 
-		if( paused ) return;
+		if( paused || cardFoundAnim ) return;
 
 		// Taps over UI elements are ignored so that HUD buttons do not also fire a shot.
 		if (EventSystem.current.IsPointerOverGameObject ())

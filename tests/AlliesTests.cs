@@ -133,6 +133,8 @@ public class AlliesTests
 			Assert.Equal(new[] { true }, pauses);
 			Assert.Equal("CardFound", Anim("CardFound").lastAnimationName);
 			Assert.Equal(0f, Anim("MainChar(Clone)").timeScale);
+			g.Do("tap 2 0.8");
+			Assert.Contains("Shotgun \"5/5\"", g.Show("Canvas/Hud/Quiver"));
 			Assert.Contains("Chicken [button off]", g.Show("Canvas/Hud/NPCHud"));
 
 			g.Do("wait 1");

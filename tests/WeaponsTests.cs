@@ -165,8 +165,8 @@ public class WeaponsTests
 		Assert.Contains("Handgun x40", g.Show("Hud/Weapons"));
 		g.Do(Drop(g, "Coin", 30));
 		g.Do(Drop(g, "Potions", 2));
-		g.Do(Drop(g, "Beaver", 1));
 		g.Do(Drop(g, "Health", 20));
+		g.Do(Drop(g, "Beaver", 1));
 		g.Do("wait 1");
 		Assert.Equal(120, Object.FindObjectOfType<MainChar>().TotalHealth);
 		Assert.Contains("Coins \"530\"", g.Show("Hud/Panel"));

@@ -37,7 +37,7 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 	[SerializeField]
 	float spawnX = 9f;
 	[SerializeField]
-	float flyHeight = 3f;
+	float flyHeight = 2.5f;
 	[SerializeField]
 	float tutorialStopAt = 4f;
 	// Length of one attack loop at timeScale 1; the animation is sped up so one attack lands each interval.

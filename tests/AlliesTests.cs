@@ -12,13 +12,7 @@ public class AlliesTests
 {
 	const string Unlock = "UPDATE Tutorial SET completed = 'True' WHERE step <> 4; UPDATE Npc SET unlocked = 'True' WHERE name IN ('Beaver', 'Chicken');";
 
-	static TestGame Round(string sql = Unlock)
-	{
-		TestGame g = new TestGame(sql);
-		g.Do("click Canvas/MainMenu/Start");
-		g.Do("click World/Level1/Text");
-		return g;
-	}
+	static TestGame Round(string sql = Unlock) => TestGame.Round(sql);
 
 	static bool Active(string path)
 	{

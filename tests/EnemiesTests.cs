@@ -13,13 +13,7 @@ public class EnemiesTests
 	// Level 6 as one minion (wave 3) and the boss 5 s later.
 	const string Short6 = "DELETE FROM Level WHERE level = 6 AND id NOT IN (42, 43);";
 
-	static TestGame Round(int level = 1, string sql = "")
-	{
-		TestGame g = new TestGame(Done + sql);
-		g.Do("click Canvas/MainMenu/Start");
-		g.Do("click World/Level" + level + "/Text");
-		return g;
-	}
+	static TestGame Round(int level = 1, string sql = "") => TestGame.Round(Done + sql, level);
 
 	static EnemyCharacter[] Enemies()
 	{

@@ -26,6 +26,15 @@ public sealed class TestGame : IDisposable
 		Capture(() => { Engine.Reset(); Scene.Build(); Engine.Step(); });
 	}
 
+	/// <summary>A fresh game in a round of that level, started from the menu and the map.</summary>
+	public static TestGame Round(string sql, int level = 1)
+	{
+		TestGame g = new TestGame(sql);
+		g.Do("click Canvas/MainMenu/Start");
+		g.Do("click World/Level" + level + "/Text");
+		return g;
+	}
+
 	public SqliteDatabase Db { get { return new SqliteDatabase(GameData.DATABASE_NAME); } }
 
 	/// <summary>Runs one host command and returns everything printed meanwhile.</summary>

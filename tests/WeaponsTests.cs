@@ -12,9 +12,7 @@ public class WeaponsTests
 	/// <summary>A round of level 1 on a fresh database changed by sql.</summary>
 	static TestGame Round(string sql = NoHints)
 	{
-		TestGame g = new TestGame(sql);
-		g.Do("click Canvas/MainMenu/Start");
-		g.Do("click World/Level1/Text");
+		TestGame g = TestGame.Round(sql);
 		g.Do("wait 0.5");
 		return g;
 	}

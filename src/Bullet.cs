@@ -15,11 +15,13 @@ public class Bullet : MonoBehaviour
 
 	public Weapon Weapon { get; private set; }
 
+	int signature;
+
 	/// <summary>Takes the weapon and the signature of the current shot.</summary>
 	public void Initialize (string weaponName)
 	{
 		Weapon = WeaponsManager.Instance.GetWeaponByName (weaponName);
-		Weapon.signature = MainChar.signature;
+		signature = MainChar.signature;
 	}
 
 	public void Throw (Vector2 force, float angle, float targetX)
@@ -34,6 +36,7 @@ public class Bullet : MonoBehaviour
 
 	void Land ()
 	{
+		Weapon.signature = signature;
 		foreach (Collider2D col in Physics2D.OverlapCircleAll (transform.position, hitRadius)) {
 			EnemyCharacter enemy = col.GetComponent<EnemyCharacter> ();
 			if (enemy != null && enemy.HitEnabled) {

@@ -37,7 +37,7 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 	[SerializeField]
 	float spawnX = 9f;
 	[SerializeField]
-	float flyHeight = 2.5f;
+	float flyHeight = 1.5f;
 	[SerializeField]
 	float tutorialStopAt = 4f;
 	// Length of one attack loop at timeScale 1; the animation is sped up so one attack lands each interval.
@@ -228,6 +228,7 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 		}
 		if (waitingForTutorial) {
 			waitingForTutorial = false;
+			tutorialEnemy = null;
 			TutorialHandler.Instance.Complete (1);
 			UpdateTimeScale ();
 		}

@@ -65,10 +65,15 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
             case 0: //main character buy
                 query = "UPDATE Player Set ";
 
-                // Keeps at most two primary weapons: with two already present the last one is
-                // dropped before the new one is added.
+                // Keeps at most two primary weapons: with two already present equipping drops the
+                // last one before the new one is added, unequipping removes the named one.
                 if (equipedItems.Count >= 2)
-                    equipedItems.RemoveAt(equipedItems.Count - 1);
+                {
+                    if (isEquip)
+                        equipedItems.RemoveAt(equipedItems.Count - 1);
+                    else
+                        equipedItems.Remove(itemName);
+                }
 
                 if (isEquip)
                     equipedItems.Add(itemName);
@@ -109,8 +114,12 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
                         query += " secondary_weapon_1 = '" + EscapeSql(equipedItems[0]) + "'";
                     if (equipedItems.Count >= 2)
                         query += " ,secondary_weapon_2 = '" + EscapeSql(equipedItems[1]) + "'";
+                    else
+                        query += " ,secondary_weapon_2 = (null)";
                     if (equipedItems.Count >= 3)
                         query += " ,secondary_weapon_3 = '" + EscapeSql(equipedItems[2]) + "'";
+                    else
+                        query += " ,secondary_weapon_3 = (null)";
                 } else {
 					// To unequip, the column holding the item is looked up in the Player row so
 					// only that column is cleared.

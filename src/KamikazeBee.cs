@@ -19,12 +19,13 @@ public class KamikazeBee : MonoBehaviour
 	float dropTime = 0.5f;
 
 	Weapon weapon;
+	int signature;
 
 	/// <summary>Starts the drop from above onto the current position; one throw is one multikill signature.</summary>
 	public void Initialize (Weapon weapon)
 	{
 		this.weapon = weapon;
-		weapon.signature = ++MainChar.signature;
+		signature = ++MainChar.signature;
 		Vector3 target = transform.position;
 		transform.position = target + new Vector3 (0, 4, 0);
 		transform.DOMove (target, dropTime).SetEase (Ease.InCubic).OnComplete (Blast);
@@ -32,6 +33,7 @@ public class KamikazeBee : MonoBehaviour
 
 	void Blast ()
 	{
+		weapon.signature = signature;
 		List<GameObject> enemies = new List<GameObject> ();
 		foreach (Collider2D col in Physics2D.OverlapCircleAll (transform.position, radius)) {
 			IEnemyCharacter enemy = col.GetComponent<IEnemyCharacter> ();

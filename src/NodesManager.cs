@@ -68,10 +68,10 @@ public class NodesManager
 	/// Clears the node state in database. in other wrds UPDATES the node status in database.
 	/// </summary>
 	/// <param name="selectedLevel">Selected level.</param>
-	/// <param name="score">Attempted score.</param>
+	/// <param name="score">Attempted score; the better of it and the stored stars is kept.</param>
 	public void ClearNode (int selectedLevel, int score, bool levelCleared)
 	{
-		UpdateNode (selectedLevel, levelCleared, score);
+		UpdateNode (selectedLevel, levelCleared, System.Math.Max (score, GetNodeById (selectedLevel).StarRating));
 	}
 
 	public void UpdateNode (int id, bool cleared, int stars = 0)

@@ -11,7 +11,7 @@ public class Weapon
 	/// <summary>Raised when Count goes down: one shot or one throw.</summary>
 	public static event WeaponEvent WeaponThrown;
 
-	/// <summary>MainChar.signature of the last shot or throw of this weapon (MultikillData groups kills by it).</summary>
+	/// <summary>MainChar.signature of the shot or throw whose hit is being dealt (MultikillData groups kills by it).</summary>
 	public int signature;
 
 	int count;

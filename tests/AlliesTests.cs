@@ -30,13 +30,13 @@ public class AlliesTests
 		return Scene.Find(path).GetComponent<UnityArmatureComponent>().armature.animation;
 	}
 
-	/// <summary>An enemy of that prefab placed on the field at a point, walking slowly left.</summary>
+	/// <summary>An enemy of that prefab placed on the field at x (at its own height), walking slowly left.</summary>
 	static EnemyCharacter Plant(string name, bool canFly, float x, double health = 40)
 	{
 		EnemyCharacter enemy = Object.Instantiate(Scene.Prefabs[name].GetComponent<EnemyCharacter>());
 		enemy.Initialize(0, name, health, canFly, 0.3, 1, 5, -8, false, 0, 1);
-		enemy.transform.position = new Vector3(x, 0, 0);
-		enemy.Create(0, 0, 0, "", true);
+		enemy.Create();
+		enemy.transform.position = new Vector3(x, enemy.transform.position.y, 0);
 		return enemy;
 	}
 

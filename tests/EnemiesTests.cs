@@ -211,11 +211,14 @@ public class EnemiesTests
 		Assert.InRange(x, 3.9f, 4f);
 		g.Do("wait 2");
 		Assert.Equal(x, first.transform.position.x);
+		// A Handgun hit does not kill it: it walks on and hint 1 stays gone.
+		g.Do("click Hud/Weapons/Primary2");
 		g.Do("tap " + x + " 0.8");
 		g.Do("wait 1");
 		Assert.Equal("true", g.Value("SELECT completed FROM Tutorial WHERE step = 1"));
 		Assert.DoesNotContain("Hint1", g.Show("Tutorial"));
-		Assert.Equal(10, Player().RoundCoins);
+		Assert.True(first.transform.position.x < x - 0.5f);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

@@ -104,10 +104,9 @@ public class HostFlowTests
 		Assert.False(Active("MainChar(Clone)") || Active("Game"));
 	}
 
-	[Fact]
-	public void WonRoundAddsCoinsAndStarsAndUnlocksLevelTwo()
+	/// <summary>Plays level 1 from the map, tapping every enemy each second until the map is back.</summary>
+	static void WinLevelOne(TestGame g)
 	{
-		using TestGame g = new TestGame();
 		g.Do("click Canvas/MainMenu/Start");
 		g.Do("click " + Level1);
 		WaitFor(g, "Canvas/LevelSelection", true, () =>
@@ -119,6 +118,13 @@ public class HostFlowTests
 			}
 		});
 		g.Do("wait 1");
+	}
+
+	[Fact]
+	public void WonRoundAddsCoinsAndStarsAndUnlocksLevelTwo()
+	{
+		using TestGame g = new TestGame();
+		WinLevelOne(g);
 		int coins = int.Parse(g.Value("SELECT coins FROM GameSettings"));
 		Assert.True(coins > 500);
 		Assert.Equal("True", g.Value("SELECT cleared FROM Node WHERE id = 1"));
@@ -151,5 +157,16 @@ public class HostFlowTests
 		g.Do("click Canvas/RevivePopup/Yes");
 		Assert.Equal("4", g.Value("SELECT potions FROM GameSettings"));
 		Assert.True(Active("MainChar(Clone)"));
+	}
+
+	[Fact]
+	public void AReplayWonForFewerStarsKeepsTheStoredStars()
+	{
+		// Full health is not above 100, so this bonus gives 2 stars.
+		using TestGame g = new TestGame("UPDATE Tutorial SET completed = 'True'; UPDATE Node SET cleared = 'True', starRating = 3, playCount = 1,"
+			+ " bonus = '{\"data\": {\"100\": {\"min\": 40, \"max\": 60}, \"0\": {\"min\": 5, \"max\": 15}}}' WHERE id = 1");
+		WinLevelOne(g);
+		Assert.Equal("2", g.Value("SELECT playCount FROM Node WHERE id = 1"));
+		Assert.Equal("3", g.Value("SELECT starRating FROM Node WHERE id = 1"));
 	}
 }

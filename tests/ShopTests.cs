@@ -243,22 +243,30 @@ public class ShopTests
 		string items = g.Show("Canvas/Shop/Items");
 		Assert.Equal(2, items.Split("[toggle on]").Length - 1);
 		Assert.Contains("M29 [button]\n    Equip [toggle off]", items.Replace("\r", ""));
+
+		// Taking off the first one leaves the other as the only and current primary.
+		g.Do("click " + Items + "Shotgun/Equip");
+		Assert.Equal("Mp5", g.Value("SELECT current_weapon FROM Player"));
+		Assert.Equal("Mp5", g.Value("SELECT primary_weapon_1 FROM Player"));
+		Assert.Null(g.Value("SELECT primary_weapon_2 FROM Player"));
 	}
+
+	static string[] Slots(TestGame g) =>
+		new[] { 1, 2, 3 }.Select(i => g.Value("SELECT secondary_weapon_" + i + " FROM Player")).ToArray();
 
 	[Fact]
 	public void AmmoFillsThreeSlotsInOrder()
 	{
-		using TestGame g = Shop();
+		using TestGame g = Shop("UPDATE Player SET secondary_weapon_2 = 'Penguin', secondary_weapon_3 = 'Molotov'");
 		g.Do("click Canvas/Shop/Ammo");
 		g.Do("click " + Items + "Kamikaze Bee/Equip");
 		g.Do("click " + Items + "Penguin/Equip");
-		Assert.Null(g.Value("SELECT secondary_weapon_1 FROM Player"));
-		Assert.Equal("Molotov", g.Value("SELECT secondary_weapon_2 FROM Player"));
-		Assert.Null(g.Value("SELECT secondary_weapon_3 FROM Player"));
+		Assert.Equal(new[] { null, null, "Molotov" }, Slots(g));
 
+		// Equipping writes the list from slot 1 and clears the slots past it.
 		g.Do("click " + Items + "Penguin/Equip");
+		Assert.Equal(new[] { "Molotov", "Penguin", null }, Slots(g));
 		g.Do("click " + Items + "Kamikaze Bee/Equip");
-		Assert.Equal(new[] { "Molotov", "Penguin", "Kamikaze Bee" },
-			new[] { 1, 2, 3 }.Select(i => g.Value("SELECT secondary_weapon_" + i + " FROM Player")));
+		Assert.Equal(new[] { "Molotov", "Penguin", "Kamikaze Bee" }, Slots(g));
 	}
 }

@@ -194,6 +194,19 @@ public class WeaponsTests
 	}
 
 	[Fact]
+	public void KillsFromTwoShotsMakeNoMultikill()
+	{
+		using TestGame g = Round();
+		Enemy(8.5f, 40);
+		Enemy(4.2f, 40);
+		g.Do("tap 8.5 0.8");
+		g.Do("wait 0.4");
+		g.Do("tap 4.2 0.8");
+		g.Do("wait 1.5");
+		Assert.Contains("Coins \"520\"", g.Show("Hud/Panel"));
+	}
+
+	[Fact]
 	public void HintTwoShowsTheSecondaryIconThenHintThreeUntilASwitch()
 	{
 		using TestGame g = Round("UPDATE Tutorial SET completed = 'True' WHERE step <> 2 AND step <> 3");

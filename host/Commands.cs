@@ -165,6 +165,8 @@ public static class Commands
 				line.Append (string.Format (CultureInfo.InvariantCulture, " at {0:0.#} {1:0.#}", p.x, p.y));
 			} else if (c is Animator animator && animator.stateName != null) {
 				line.Append (" state=" + animator.stateName);
+			} else if (c is AudioSource audio && audio.clip != null) {
+				line.Append (" clip=" + audio.clip.name);
 			}
 		}
 		output.WriteLine (line);

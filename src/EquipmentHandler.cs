@@ -153,18 +153,23 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
 						equipedItems.Remove (itemName);
 					}
 
-					// If no column matched, columnName stays null and the query becomes " =
-					// (null)" with no column name.
-					query += " " + columnName + " = (null)";
+					// If no column matched, there is nothing to clear and no query runs.
+					query = columnName == null ? null : query + " " + columnName + " = (null)";
 				}
 
                 break;
             case 2: //allies
                 query = "UPDATE Npc SET unlocked = 'true' where id IN (";
 
-                // Up to four allies; the list is trimmed to three before a new one is appended.
+                // Up to four allies; equipping trims the list to three before a new one is
+                // appended, unequipping removes the named one.
                 if (equipedItems.Count >= 4)
-                    equipedItems.RemoveAt(equipedItems.Count - 1);
+                {
+                    if (isEquip)
+                        equipedItems.RemoveAt(equipedItems.Count - 1);
+                    else
+                        equipedItems.Remove(itemName);
+                }
 
                 if (isEquip)
                     equipedItems.Add(itemName);

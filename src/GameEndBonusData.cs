@@ -25,6 +25,7 @@ public class GameEndBonusData
 	{
 		
 		int health = Convert.ToInt32 (healthParam);
+		bonus = Vector2.zero;
 		if (data != null) {
             if (data.ContainsKey("data") && data ["data"] != null) {
                 Dictionary<string, object> keyValues = (Dictionary<string, object>)data["data"] ;
@@ -56,7 +57,7 @@ public class GameEndBonusData
 			
 		}
 		
-		// When nothing matches, the value from the previous call, or zero, is returned.
+		// When nothing matches, zero is returned.
 		return bonus;
 	}
 }

@@ -34,8 +34,7 @@ public class GiveAwayWeaponHolder : MonoBehaviour
 
     int autoCloseTime = 5;
     /// <summary>
-    /// A time of 0 disables auto close. Note that CloseMe waits a fixed 4 s, whatever time is
-    /// passed.
+    /// A time of 0 disables auto close; otherwise CloseMe waits that many seconds.
     /// </summary>
     public void Initialize(GiveAwayWeapon gaw, int time = 0)
     {
@@ -65,8 +64,7 @@ public class GiveAwayWeaponHolder : MonoBehaviour
 
         if (Added != null)
         {
-            // gaw is dereferenced here even when null was passed.
-            Added(gaw.WeaponInstance);
+            Added(gaw != null ? gaw.WeaponInstance : null);
         }
         tutorial = null;
         tutorial = TutorialHandler.Instance.GetUnfinishedTutorialById(5);
@@ -103,7 +101,7 @@ public class GiveAwayWeaponHolder : MonoBehaviour
 
     IEnumerator CloseMe()
     {
-        yield return new WaitForSeconds(4);
+        yield return new WaitForSeconds(autoCloseTime);
         if (animator != null)
         {
             coll.enabled = false;
@@ -116,7 +114,8 @@ public class GiveAwayWeaponHolder : MonoBehaviour
     /// </summary>
     public void Reveal()
     {
-        animator.Play("Tap", -1);
+        if (animator != null)
+            animator.Play("Tap", -1);
         if (tutorial != null)
         {
             TutorialHandler.Instance.Complete(5);
@@ -177,7 +176,7 @@ public class GiveAwayWeaponHolder : MonoBehaviour
 
         if (Removed != null)
         {
-            Removed(gaw.WeaponInstance);
+            Removed(gaw != null ? gaw.WeaponInstance : null);
         }
 
         if (_armatureComponent != null)

@@ -158,7 +158,7 @@ public class LarvaRiderCharacter : EnemyCharacter
                 ArmatureComponentRemoveScript armatureComponentRemoveScript=Instantiate(BlastAnimation, transform.position, Quaternion.identity) as ArmatureComponentRemoveScript;
                 if(armatureComponentRemoveScript!=null)
                 {
-                    armatureComponentRemoveScript.Initialize("Blast");
+                    armatureComponentRemoveScript.Initialize(blastState);
                 }
             }
         }

@@ -77,11 +77,15 @@ public class LevelSelectionUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Each tap scrolls left by three nodes: with gap 450 that is 1350 units, over 0.5 seconds.
+    /// Each tap scrolls left by three nodes: with gap 450 that is 1350 units, over 0.5 seconds. A
+    /// scroll still running is first finished, so a quick second tap goes on from its end.
     /// </summary>
     private void OnNextNodeAddHandler()
     {
         SFXManager.Instance.PlaySoundTap();
+        Content.DOKill(true);
+        if (!next.interactable)
+            return;
         Content.DOAnchorPosX(Content.anchoredPosition.x - 3 * gap, time).OnComplete(() => {
 
             // Buttons are re-evaluated only after the tween ends, from the final position.
@@ -95,6 +99,9 @@ public class LevelSelectionUI : MonoBehaviour {
     private void OnPreviousNodeAddHandler()
     {
         SFXManager.Instance.PlaySoundTap();
+        Content.DOKill(true);
+        if (!previous.interactable)
+            return;
         Content.DOAnchorPosX(Content.anchoredPosition.x + 3 * gap, time).OnComplete(() => {
             
             previous.interactable = Content.anchoredPosition.x < 0f;
@@ -143,10 +150,10 @@ public class LevelSelectionUI : MonoBehaviour {
 
         print(string.Format("LevelSelectionUI -> InitializeUI :: currentLevel: {0}, anchor:: {1}", currentLevel, Content.anchoredPosition.x));
 
-        // These use the position at this instant, before the scroll tween above has moved, so they
-        // can differ from the values set after a tap.
-        previous.interactable = Content.anchoredPosition.x < 0f;
-        next.interactable = Content.anchoredPosition.x >= -7050f;
+        // These use the position the scroll tween above ends at.
+        float x = currentLevel >= 2 ? -currentLevel * gap : Content.anchoredPosition.x;
+        previous.interactable = x < 0f;
+        next.interactable = x >= -7050f;
     }
 
 	private void GetNodes()
@@ -172,6 +179,8 @@ public class LevelSelectionUI : MonoBehaviour {
 		int size = nodeUI.Count;
 
         Node node;
+		// With every node unlocked, the map counts as reached up to the last one.
+		currentLevel = NodesManager.Instance.Nodes[NodesManager.Instance.Nodes.Count - 1].Id - 2;
 		for(int i = 0 ; i < NodesManager.Instance.Nodes.Count ; i++)
 		{
             node = NodesManager.Instance.Nodes[i];

@@ -402,9 +402,8 @@ public class MainChar : MonoBehaviour
 		string text2 = earning.ToString();
 		instance2.Tween(text2);
 		
-		// Reaching TotalEnemy kills ends the round as a win. ShowGameOverUI is not guarded, so any
-		// further kill event starts another game-over coroutine.
-		if (enemyKilled >= BitStrap.Singleton<EnemyManager>.Instance.TotalEnemy) {
+		// Reaching TotalEnemy kills ends the round as a win, once.
+		if (enemyKilled == BitStrap.Singleton<EnemyManager>.Instance.TotalEnemy) {
 			ShowGameOverUI (true);
 		}
 

@@ -13,7 +13,7 @@ public class MultikillReleaseScript : MonoBehaviour
 		_armatureComponent;
 	[SerializeField]
 	protected
-	Animation
+	DragonBones.Animation
 		animator;
 	
 	void Awake ()

@@ -455,8 +455,7 @@ public class ShopInfoPanel : MonoBehaviour {
         {
             if (NotEnoghCoins != null)
                 NotEnoghCoins("weapon_upgrade");
-            // This prints coins minus cost, so the figure is negative when coins are short.
-            print("need more coins: " + (GameData.Instance.Coins - w.RequiredCoinsForLevelupgrade));
+            print("need more coins: " + (w.RequiredCoinsForLevelupgrade - GameData.Instance.Coins));
         }
         // Runs on both branches, refreshing the ammo cost after success or failure.
         buyCostText.text = w.RequiredCoinsForAmmoCountChange.ToString();

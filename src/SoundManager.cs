@@ -89,6 +89,9 @@ public class SoundManager : MonoBehaviour {
                 audioTracks.Add(breaks);
 				audioTracks.Add(intense);
                 break;
+			case State.Intense:
+				audioTracks.Add (intense);
+				break;
 			case State.End:
 				audioTracks.Add (endLoop);
 				break;
@@ -100,6 +103,8 @@ public class SoundManager : MonoBehaviour {
 
         }
 
+		// A lead-in still waiting from an earlier state must not switch the clip later.
+		StopAllCoroutines();
 		StartCoroutine(PlaySound(audioTracks));
 
 
@@ -110,8 +115,9 @@ public class SoundManager : MonoBehaviour {
 		audioSource.Stop ();
 
 
-		// A single clip starts at once. With two clips, the first plays for its full length and
-		// then the second starts. Whether it loops depends on the AudioSource settings.
+		// A single clip starts at once. With two clips, the first plays for its full length, at the
+		// source's pitch, and then the second starts. Whether it loops depends on the AudioSource
+		// settings.
 		if (clips.Count == 1) {
 			audioSource.clip = clips [0];
 		} else {
@@ -119,7 +125,11 @@ public class SoundManager : MonoBehaviour {
 
 			audioSource.clip = clips [0];
 			audioSource.Play ();
-			yield return new WaitForSeconds (clips [0].length);
+			float played = 0f;
+			while (played < clips [0].length) {
+				played += Time.deltaTime * audioSource.pitch;
+				yield return null;
+			}
 
 			audioSource.Stop ();
 			audioSource.clip = clips [1];

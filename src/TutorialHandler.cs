@@ -130,10 +130,11 @@ public class TutorialHandler : MonoBehaviour {
 	}
 	/// <summary>
 	/// Stops ShowTutorialStepThree so that it cannot show or complete hints after the player leaves
-	/// the run.
+	/// the run, and raises END in its place.
 	/// </summary>
 	private void OnShowMainMenuHandler(){
 		StopAllCoroutines ();
+		StopEvent ();
 		foreach (Transform t in uiObjecs) {
 			t.gameObject.SetActive (false);
 		}
@@ -144,6 +145,7 @@ public class TutorialHandler : MonoBehaviour {
 	/// </summary>
 	private void OnGameRaplayHandler(){
 		StopAllCoroutines ();
+		StopEvent ();
 		foreach (Transform t in uiObjecs) {
 			t.gameObject.SetActive (false);
 		}
@@ -377,7 +379,7 @@ public class TutorialHandler : MonoBehaviour {
 	}
 
 
-	void OsounDestroy(){
+	void OnDestroy(){
 		PauseUI.REPLAY -= OnGameRaplayHandler;
 		PauseUI.SHOW_MAIN_MENU -= OnShowMainMenuHandler;
 	}

@@ -60,6 +60,35 @@ public class HostFlowTests
 	}
 
 	[Fact]
+	public void MapScrollsToTheLastOpenLevelAndEachNextTapStepsThreeNodes()
+	{
+		using TestGame g = new TestGame("UPDATE Node SET locked = 'False'");
+		g.Do("click Canvas/MainMenu/Start");
+		RectTransform content = g.Get<RectTransform>("LevelSelection/Scroll View/Viewport/Content");
+		string map = g.Show("Canvas/LevelSelection");
+		Assert.Contains("Previous [button]", map);
+		Assert.Contains("Bonus [button]", map);
+		g.Do("wait 1");
+		Assert.Equal(-1800f, content.anchoredPosition.x);
+
+		// A second tap during the scroll goes on from its end, unless that end is the last step.
+		void TapNext(bool twice)
+		{
+			g.Do("click Canvas/LevelSelection/Next");
+			g.Do("wait 0.2");
+			if (twice)
+				g.Do("click Canvas/LevelSelection/Next");
+			g.Do("wait 1");
+		}
+		TapNext(true);
+		Assert.Equal(-4500f, content.anchoredPosition.x);
+		TapNext(false);
+		TapNext(true);
+		Assert.Equal(-7200f, content.anchoredPosition.x);
+		Assert.Contains("Next [button off]", g.Show("Canvas/LevelSelection"));
+	}
+
+	[Fact]
 	public void LevelOneStartsARoundWithItsTitle()
 	{
 		using TestGame g = new TestGame();
@@ -152,6 +181,9 @@ public class HostFlowTests
 
 		WaitFor(g, "Canvas/RevivePopup", false);
 		g.Do("click " + Level1);
+		// The round's music stays on after the game-over tune's lead-in would have ended.
+		g.Do("wait 3");
+		Assert.Equal("normal", Scene.Find("SoundManager").GetComponent<AudioSource>().clip.name);
 		WaitFor(g, "Canvas/RevivePopup");
 		g.Do("wait 1");
 		g.Do("click Canvas/RevivePopup/Yes");

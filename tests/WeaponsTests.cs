@@ -174,7 +174,7 @@ public class WeaponsTests
 		Assert.Equal(0, Live<GiveAwayWeaponHolder>());
 
 		Drop(g, "Coin", 30, 5);
-		g.Do("wait 5");
+		g.Do("wait 6");
 		Assert.Equal(0, Live<GiveAwayWeaponHolder>());
 		Assert.Contains("Coins \"530\"", g.Show("Hud/Panel"));
 	}
@@ -220,5 +220,26 @@ public class WeaponsTests
 		g.Do("click Hud/Weapons/Primary2");
 		Assert.Equal("true", g.Value("SELECT completed FROM Tutorial WHERE step = 3"));
 		Assert.DoesNotContain("Hint3", g.Show("Tutorial"));
+	}
+
+	[Fact]
+	public void AReplayDuringHintTwoEndsTheTutorialMode()
+	{
+		using TestGame g = Round("UPDATE Tutorial SET completed = 'True' WHERE step <> 2");
+		bool ended = false;
+		TutorialEvent onEnd = started => ended = true;
+		TutorialHandler.END += onEnd;
+		try
+		{
+			g.Do("click Canvas/Hud/Panel/Pause");
+			g.Do("wait 1");
+			g.Do("click Canvas/PausePopup/Replay");
+			g.Do("wait 1");
+			Assert.True(ended);
+		}
+		finally
+		{
+			TutorialHandler.END -= onEnd;
+		}
 	}
 }

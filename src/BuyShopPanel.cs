@@ -35,10 +35,10 @@ public class BuyShopPanel : MonoBehaviour {
 
         content.DOMoveY(0, 0);
 
-		PurchaseSlot.PurchaseBegine += OnInAppPurchaseBegineHandler;
+		PurchaseSlot.PurchaseBegin += OnInAppPurchaseBeginHandler;
 	}
 
-	private void OnInAppPurchaseBegineHandler(string productId) {
+	private void OnInAppPurchaseBeginHandler(string productId) {
 		
 		currentPurchaseProductId = productId;
 
@@ -83,11 +83,11 @@ public class BuyShopPanel : MonoBehaviour {
                 if(slots.Count > i)
                 {
                     // The "isPosion" column name must match the database spelling exactly.
-                    bool isPawn = Convert.ToBoolean(row["isPosion"].ToString());
+                    bool isPotion = Convert.ToBoolean(row["isPosion"].ToString());
                     double cost = Convert.ToDouble(row["cost"].ToString());
                     int quantity = int.Parse(row["quantity"].ToString());
 
-                    slots[i].Initialize(isPawn, cost, quantity, row["android"].ToString());
+                    slots[i].Initialize(isPotion, cost, quantity, row["android"].ToString());
                 }
                 i++;
             }
@@ -207,6 +207,6 @@ public class BuyShopPanel : MonoBehaviour {
 
     }
     private void OnDestroy(){
-		PurchaseSlot.PurchaseBegine -= OnInAppPurchaseBegineHandler;
+		PurchaseSlot.PurchaseBegin -= OnInAppPurchaseBeginHandler;
     }
 }

@@ -82,7 +82,7 @@ public class Chicken : NPCCharacter
 				canMove = true;
 				animator.Play (walk, -1);
 			} else {
-				DisptachToEnemy (npcChar);
+				DispatchToEnemy (npcChar);
 				canMove = false;
 				
 				// look if already punching base on that select

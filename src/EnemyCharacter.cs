@@ -126,11 +126,11 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 	/// Adds the wave's extra health, keeps the drop (Drops.id) and its count, places the enemy at
 	/// the spawn point (flyers higher) unless positionOverride, and sets it walking.
 	/// </summary>
-	public virtual void Create (int DeadWeaponGiveAwayName = 0, int DeadWeaponGivAwayCount = 0, float moreHealth = 0, string version = "", bool positionOverride = false)
+	public virtual void Create (int giveAwayId = 0, int giveAwayCount = 0, float moreHealth = 0, string version = "", bool positionOverride = false)
 	{
 		health += moreHealth;
-		dropId = DeadWeaponGiveAwayName;
-		dropCount = DeadWeaponGivAwayCount;
+		dropId = giveAwayId;
+		dropCount = giveAwayCount;
 		if (!positionOverride) {
 			transform.position = new Vector3 (spawnX, canFly ? flyHeight : 0f, 0f);
 		}

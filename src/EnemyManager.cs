@@ -8,7 +8,7 @@ public delegate void EnemyManagerEvent (bool on);
 
 /// <summary>
 /// Sends a level's waves: the Level rows in order, each after its delay, the boss rows last
-/// (GenrateBossSequence), and a coin pouch once a round. Spawning stops when the player dies,
+/// (GenerateBossSequence), and a coin pouch once a round. Spawning stops when the player dies,
 /// pauses or leaves, goes on after a resume or a revive, and starts over with ParseData.
 /// </summary>
 public class EnemyManager : Singleton<EnemyManager>
@@ -102,7 +102,7 @@ public class EnemyManager : Singleton<EnemyManager>
 	/// <summary>
 	/// Sends the boss rows now (after the last ordinary spawn, or after a revive).
 	/// </summary>
-	public void GenrateBossSequence ()
+	public void GenerateBossSequence ()
 	{
 		if (bossData.Count == 0) {
 			return;
@@ -190,7 +190,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			waited += Time.deltaTime;
 		}
 		waited = 0;
-		GenrateBossSequence ();
+		GenerateBossSequence ();
 		spawning = null;
 		if (Generated != null) {
 			Generated (false);

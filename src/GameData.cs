@@ -28,7 +28,7 @@ public sealed class GameData{
 
 	private int coins;
 	private int potions;
-	private int replayCoinsDevider;
+	private int replayCoinsDivider;
 	private int multikill;
 
 	private int bonusUnlocksAtLevel;
@@ -51,7 +51,7 @@ public sealed class GameData{
 		isSfxOn = true;
 		isAdsOn = true;
 		isVibrationOn = true;
-		replayCoinsDevider = 5;
+		replayCoinsDivider = 5;
 		bonusUnlocksAtLevel = 2;
 		elixierFillTime = 10;
 
@@ -99,7 +99,7 @@ public sealed class GameData{
 			coins = int.Parse (row["coins"].ToString ());
 			potions = int.Parse (row["potions"].ToString ());
 			multikill = int.Parse (row["multikill"].ToString ());
-			replayCoinsDevider = int.Parse (row["replay_coins_divider"].ToString ());
+			replayCoinsDivider = int.Parse (row["replay_coins_divider"].ToString ());
 			bonusUnlocksAtLevel = int.Parse (row["bonus_unlocks_at_level"].ToString ());
 			elixierFillTime = int.Parse (row["elixir_fill_time"].ToString ());
 
@@ -280,9 +280,9 @@ public sealed class GameData{
 		}
 	}
 
-	public int ReplayCoinsDevider{
+	public int ReplayCoinsDivider{
 		get { 
-			return replayCoinsDevider;
+			return replayCoinsDivider;
 		}
 	}
 	public int Multikill{

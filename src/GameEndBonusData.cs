@@ -29,7 +29,7 @@ public class GameEndBonusData
 		if (data != null) {
             if (data.ContainsKey("data") && data ["data"] != null) {
                 Dictionary<string, object> keyValues = (Dictionary<string, object>)data["data"] ;
-				int timesBlow = 3;
+				int stars = 3;
 				foreach (KeyValuePair<string, object> table in keyValues) {
 
 					// Entries are tried in dictionary order, and the first key strictly below
@@ -45,13 +45,13 @@ public class GameEndBonusData
                             max = Convert.ToInt32 (values ["max"]);
 							int count = UnityEngine.Random.Range (min, max);
 							bonus.x = count;
-							bonus.y = timesBlow;
+							bonus.y = stars;
 						}
 						
 						break;
 					}
 
-					timesBlow--;
+					stars--;
 				}
 			}
 			

@@ -46,7 +46,7 @@ public class GameInit : MonoBehaviour
         // The session starts hidden; StartRound activates it. Subscriptions are made here, so they
         // exist even while inactive.
         gameObject.SetActive(false);
-        KamikazeBee.BlastEvent += OnKamakazeBeeBlastHandler;
+        KamikazeBee.BlastEvent += OnKamikazeBeeBlastHandler;
         EnemyManager.FinalWave += OnFinalWaveGenerated;
         EnemyManager.BossGenerated += OnFinalWaveGenerated;
     }
@@ -88,7 +88,7 @@ public class GameInit : MonoBehaviour
         }
     }
 
-    private void OnKamakazeBeeBlastHandler(List<GameObject> myChars)
+    private void OnKamikazeBeeBlastHandler(List<GameObject> myChars)
     {
         // An empty blast list plays no scenery shake.
         if(myChars == null || myChars.Count == 0)
@@ -190,7 +190,7 @@ public class GameInit : MonoBehaviour
 
     void OnDestroy()
     {
-        KamikazeBee.BlastEvent -= OnKamakazeBeeBlastHandler;
+        KamikazeBee.BlastEvent -= OnKamikazeBeeBlastHandler;
         EnemyManager.FinalWave -= OnFinalWaveGenerated;
         EnemyManager.BossGenerated -= OnFinalWaveGenerated;
     }

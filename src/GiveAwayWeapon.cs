@@ -22,7 +22,7 @@ public class GiveAwayWeapon : MonoBehaviour {
     HudUI hudUI;
 	
 	public static event GiveAwayWeaponEvent HealthChanged;
-    public static event GiveAwayWeaponEvent CoinsRecieved;
+    public static event GiveAwayWeaponEvent CoinsReceived;
     public static event GiveAwayWeaponEvent PotionChanged;
     public static event GiveAwayWeaponEvent NPCFound;
     public static event GiveAwayWeaponCollectEvent Collect;
@@ -65,12 +65,12 @@ public class GiveAwayWeapon : MonoBehaviour {
             int temp = count;
             // The popup shows the reduced amount on replay of a cleared level, but the event still
             // passes the full count: 30 with divider 3 displays 10.
-            temp = RootUI.cleared ? temp / GameData.Instance.ReplayCoinsDevider : temp;
+            temp = RootUI.cleared ? temp / GameData.Instance.ReplayCoinsDivider : temp;
             String message = temp.ToString();
             msg.Tween(message);
-            if (CoinsRecieved != null)
+            if (CoinsReceived != null)
             {
-                CoinsRecieved(count);
+                CoinsReceived(count);
             }
             return;
         }

@@ -73,11 +73,11 @@ public class GiveAwayWeaponHolder : MonoBehaviour
         {
             // While tutorial 5 is pending, taps are blocked for 1 s until the hint is shown.
             coll.enabled = false;
-            Invoke("DisplayTutotial", 1);
+            Invoke("DisplayTutorial", 1);
         }
     }
 
-    void DisplayTutotial()
+    void DisplayTutorial()
     {
         if (tutorial != null)
         {

@@ -252,8 +252,8 @@ public class HudUI : MonoBehaviour{
         if (healthBar != null)
         {
             // value is a 0–100 percentage; 75 gives a 0.75 fill.
-            float heathAmount = (float)value / 100;
-            healthBar.DOFillAmount(heathAmount, 0.1f);
+            float healthAmount = (float)value / 100;
+            healthBar.DOFillAmount(healthAmount, 0.1f);
             if(headIcon!=null)
             {
                 // Resetting the scale first keeps repeated punches from stacking.

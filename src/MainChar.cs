@@ -134,7 +134,7 @@ public class MainChar : MonoBehaviour
 
 		// Called directly before AddEvents, so this sets up the starting weapon's animation and
 		// saved choice without going through the WeaponsUI event.
-		OnWeponSwitchHandler (current_weapon);
+		OnWeaponSwitchHandler (current_weapon);
 		if (hudUI != null) {
 			hudUI.StartEnemyBar ();
 		}
@@ -202,22 +202,22 @@ public class MainChar : MonoBehaviour
 	{
 		EnemyCharacter.EnemyAttack += OnEnemyAttackHandler;
 		EnemyCharacter.EnemyTutorial += OnEnemyTutorialHandler;
-		WeaponsUI.WeaponSwitched += OnWeponSwitchHandler;
+		WeaponsUI.WeaponSwitched += OnWeaponSwitchHandler;
 		EnemyCharacter.Enemykilled += OnEnemyCharacterKilledHandler;
 		GiveAwayWeaponHolder.Added += OnGiveAwayWeaponAvailableHandler;
 		GiveAwayWeaponHolder.Removed += OnGiveAwayWeaponRemovedHandler;
 		
 		GiveAwayWeapon.HealthChanged += OnHealthChangeHandler;
 		GiveAwayWeapon.PotionChanged += OnPotionsChangeHandler;
-		GiveAwayWeapon.CoinsRecieved += OnCoinsRecievedHandler;
-		CoinPouchHandler.CoinChanged += OnCoinsRecievedHandler;
-		GiveAwayWeapon.NPCFound += OnNPCRecievedHandler;
+		GiveAwayWeapon.CoinsReceived += OnCoinsReceivedHandler;
+		CoinPouchHandler.CoinChanged += OnCoinsReceivedHandler;
+		GiveAwayWeapon.NPCFound += OnNPCReceivedHandler;
 		MultikillData.Multikill += OnMultikillHandler;
 
 		HudUI.GAME_PAUSED += OnGamePausedHandler;
 		CardFoundHandler.GAME_PAUSED += CardFoundHandler_GAME_PAUSED;
 		PauseUI.GAME_UN_PAUSED += OnGameUnPausedHandler;
-		PauseUI.REPLAY += OnGameRaplayHandler;
+		PauseUI.REPLAY += OnGameReplayHandler;
 		PauseUI.SHOW_MAIN_MENU += OnShowMainMenuHandler;
 
 		if (_armatureComponent != null) {
@@ -225,7 +225,7 @@ public class MainChar : MonoBehaviour
 		}
 	}
 
-	private void OnGameRaplayHandler()
+	private void OnGameReplayHandler()
 	{
 		
 		CleanUp ();
@@ -277,7 +277,7 @@ public class MainChar : MonoBehaviour
 		
 		GameObject instance = UnityEngine.Object.Instantiate( TapObjectPool.Instance.multikillObject, data.Position, Quaternion.identity ) as GameObject;
 		// Multikill bonuses are reduced by the same replay divider as kill coins.
-		instance.GetComponent< MultikillReleaseScript >().Initialize( "Multikill_Text" );		bonus = RootUI.cleared ? bonus / GameData.Instance.ReplayCoinsDevider : bonus;
+		instance.GetComponent< MultikillReleaseScript >().Initialize( "Multikill_Text" );		bonus = RootUI.cleared ? bonus / GameData.Instance.ReplayCoinsDivider : bonus;
 
 		RoundCoins += bonus;
 
@@ -313,7 +313,7 @@ public class MainChar : MonoBehaviour
 
 	}
 
-	private void OnNPCRecievedHandler( int change )
+	private void OnNPCReceivedHandler( int change )
 	{
 		
 		NPCManager.Instance.ParseData (1);
@@ -328,13 +328,13 @@ public class MainChar : MonoBehaviour
 
 	}
 
-	private void OnCoinsRecievedHandler( int change )
+	private void OnCoinsReceivedHandler( int change )
 	{
 		
 		// The same replay division applies to picked-up coins. RoundCoins and bonusEarned each get
 		// the reduced amount.
-		RoundCoins += RootUI.cleared ? change / GameData.Instance.ReplayCoinsDevider : change;
-		bonusEarned += RootUI.cleared ? change / GameData.Instance.ReplayCoinsDevider : change;
+		RoundCoins += RootUI.cleared ? change / GameData.Instance.ReplayCoinsDivider : change;
+		bonusEarned += RootUI.cleared ? change / GameData.Instance.ReplayCoinsDivider : change;
 
 		if (hudUI != null) {
 			hudUI.OnCoinsChangedHandler (RoundCoins);
@@ -357,7 +357,7 @@ public class MainChar : MonoBehaviour
 	{
 		EnemyCharacter.EnemyAttack -= OnEnemyAttackHandler;
 		EnemyCharacter.EnemyTutorial -= OnEnemyTutorialHandler;
-		WeaponsUI.WeaponSwitched -= OnWeponSwitchHandler;
+		WeaponsUI.WeaponSwitched -= OnWeaponSwitchHandler;
 		EnemyCharacter.Enemykilled -= OnEnemyCharacterKilledHandler;
 
 		GiveAwayWeaponHolder.Added -= OnGiveAwayWeaponAvailableHandler;
@@ -365,9 +365,9 @@ public class MainChar : MonoBehaviour
 		
 		GiveAwayWeapon.HealthChanged -= OnHealthChangeHandler;
 		GiveAwayWeapon.PotionChanged -= OnPotionsChangeHandler;
-		GiveAwayWeapon.CoinsRecieved -= OnCoinsRecievedHandler;
-		CoinPouchHandler.CoinChanged -= OnCoinsRecievedHandler;
-		GiveAwayWeapon.NPCFound -= OnNPCRecievedHandler;
+		GiveAwayWeapon.CoinsReceived -= OnCoinsReceivedHandler;
+		CoinPouchHandler.CoinChanged -= OnCoinsReceivedHandler;
+		GiveAwayWeapon.NPCFound -= OnNPCReceivedHandler;
 		MultikillData.Multikill -= OnMultikillHandler;
 
 
@@ -375,7 +375,7 @@ public class MainChar : MonoBehaviour
 		HudUI.GAME_PAUSED -= OnGamePausedHandler;
 		CardFoundHandler.GAME_PAUSED -= CardFoundHandler_GAME_PAUSED;
 		PauseUI.GAME_UN_PAUSED -= OnGameUnPausedHandler;
-		PauseUI.REPLAY -= OnGameRaplayHandler;
+		PauseUI.REPLAY -= OnGameReplayHandler;
 		PauseUI.SHOW_MAIN_MENU -= OnShowMainMenuHandler;
 
 		if (_armatureComponent != null) {
@@ -390,9 +390,9 @@ public class MainChar : MonoBehaviour
 		enemyKilled ++;
 		DetectMultiKill (weapon, Position);
 		
-		// When replaying a cleared level, coins are divided by ReplayCoinsDevider using integer
+		// When replaying a cleared level, coins are divided by ReplayCoinsDivider using integer
 		// division. For example, 15 coins with a divider of 2 gives 7.
-		int earning = RootUI.cleared ? enemy.Coins / GameData.Instance.ReplayCoinsDevider : enemy.Coins;
+		int earning = RootUI.cleared ? enemy.Coins / GameData.Instance.ReplayCoinsDivider : enemy.Coins;
 		coinsEarned += earning;
 		RoundCoins += earning;
 
@@ -427,7 +427,7 @@ public class MainChar : MonoBehaviour
 		}
 	}
 
-	private void OnWeponSwitchHandler( string weaponName )
+	private void OnWeaponSwitchHandler( string weaponName )
 	{
 		current_weapon = weaponName;
 		hudUI.OnWeaponsSwitchedHandler (current_weapon);
@@ -585,7 +585,7 @@ public class MainChar : MonoBehaviour
 								if( current_weapon == "Mp5" || current_weapon == "M29" || current_weapon == "Handgun" ){
 
 									if( currentWeapon.Count <= 0 ){
-										OnWeponSwitchHandler( "Shotgun" );
+										OnWeaponSwitchHandler( "Shotgun" );
 									}else if( hudUI.QuiverCounter <= 0 ){
 										animator.Play( current_weapon + "_Reload", -1);
 										SFXManager.Instance.PlaySound( SFXManager.Instance.ShotgunReload, false, false );
@@ -679,7 +679,7 @@ public class MainChar : MonoBehaviour
 			}else{
 				
 				Destroy( arrow.gameObject );
-				OnWeponSwitchHandler( "Shotgun" );
+				OnWeaponSwitchHandler( "Shotgun" );
 				
 			}
 
@@ -701,7 +701,7 @@ public class MainChar : MonoBehaviour
 			}else{
 				
 				Destroy( arrow.gameObject );
-				OnWeponSwitchHandler( "Shotgun" );
+				OnWeaponSwitchHandler( "Shotgun" );
 				
 			}
 
@@ -725,7 +725,7 @@ public class MainChar : MonoBehaviour
 				}else{
 					
 					Destroy( arrow.gameObject );
-					OnWeponSwitchHandler( "Shotgun" );
+					OnWeaponSwitchHandler( "Shotgun" );
 
 				}
 			}
@@ -791,9 +791,9 @@ public class MainChar : MonoBehaviour
 		StartCoroutine ("DisplayGameOverNow", levelCleared);
 	}
 
-	public void HandlePosionResponse( bool stayInGame = false )
+	public void HandlePotionResponse( bool stayInGame = false )
 	{
-		print ("MainChar->HandlePosionResponse:: stayInGame ? " + stayInGame);
+		print ("MainChar->HandlePotionResponse:: stayInGame ? " + stayInGame);
 
 		// Reviving clears the field: enemies still alive are removed and added to the kill count,
 		// so they count toward TotalEnemy in the kill handler.
@@ -809,7 +809,7 @@ public class MainChar : MonoBehaviour
 			totalHealth = 100;
 			hudUI.ChangeHealthUI (totalHealth);
 		
-			print ("MainChar->HandlePosionResponse:: enemy count ? " + BitStrap.Singleton<EnemyManager>.Instance.LevelData.Count + ", current_weapon: " + current_weapon);
+			print ("MainChar->HandlePotionResponse:: enemy count ? " + BitStrap.Singleton<EnemyManager>.Instance.LevelData.Count + ", current_weapon: " + current_weapon);
 
 			// After a revive, play only resumes if enemies remain or a boss is still due; with
 			// neither left, the round counts as cleared.
@@ -842,7 +842,7 @@ public class MainChar : MonoBehaviour
 				
 				SoundManager.Instance.PlayState (SoundManager.State.Normal);
 
-				EnemyManager.Instance.GenrateBossSequence();
+				EnemyManager.Instance.GenerateBossSequence();
 
 			} else {
 

@@ -7,9 +7,9 @@ using BitStrap;
 /// Minion that shrinks when created with a version.
 /// </summary>
 public class MinionCharacter : EnemyCharacter {
-    public override void Create(int DeadWeaponGiveAwayName = 0, int DeadWeaponGivAwayCount = 0, float moreHealth=0f,string version="", bool positionOverride=false)
+    public override void Create(int giveAwayId = 0, int giveAwayCount = 0, float moreHealth=0f,string version="", bool positionOverride=false)
     {
-        base.Create(DeadWeaponGiveAwayName, DeadWeaponGivAwayCount, moreHealth,version, positionOverride);
+        base.Create(giveAwayId, giveAwayCount, moreHealth,version, positionOverride);
         // Any non-empty version scales the minion to 80% size.
         if(version!=string.Empty)
         {

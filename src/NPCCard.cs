@@ -45,7 +45,7 @@ public class NPCCard : MonoBehaviour
 		}
 	}
 
-	void OnNPCCardClickdHandler (string objectName, int cost, NPCCard source)
+	void OnNPCCardClickedHandler (string objectName, int cost, NPCCard source)
 	{
 		if (fillImage != null) {
 			// Deducts the spent cost from every active card, not just the clicked one. The fill is
@@ -63,7 +63,7 @@ public class NPCCard : MonoBehaviour
 			fillImage.DOKill ();
 			fillImage.fillAmount = fillAmount;
 
-			print (gameObject.name + ", CurrentMilkPorgress = " + npcHud.CurrentMilkPorgress +
+			print (gameObject.name + ", CurrentMilkProgress = " + npcHud.CurrentMilkProgress +
 			"my cost = " + myChar.Cost + ", cost of other = " + cost
 			+ "fillAmount = " + fillAmount + ", current fill = " + currentFill);
 		}
@@ -71,12 +71,12 @@ public class NPCCard : MonoBehaviour
 
 	// Fill the npc type i.e. increase its holding capacity
 	// Automatic fill is taking place when player in running.
-	public void Fill (int exlixierPoints = 1)
+	public void Fill (int elixierPoints = 1)
 	{
 		if (!Activate) {
 			return;
 		}
-		currentFill += exlixierPoints;
+		currentFill += elixierPoints;
         // The fill is capped only while ElixierOnEnemy is set; otherwise it can grow past the
         // cost.
         if (GameData.Instance.ElixierOnEnemy && currentFill >= GameData.Instance.ElixierFillTime)
@@ -114,7 +114,7 @@ public class NPCCard : MonoBehaviour
 				
 				gameObject.SetActive (value);
 
-				NPCCard_Clicked += OnNPCCardClickdHandler;
+				NPCCard_Clicked += OnNPCCardClickedHandler;
 			}
 		}
 		get {
@@ -140,6 +140,6 @@ public class NPCCard : MonoBehaviour
 	void OnDestroy ()
 	{
 		// The handler must be removed from the static event, or destroyed cards stay subscribed.
-		NPCCard_Clicked -= OnNPCCardClickdHandler;
+		NPCCard_Clicked -= OnNPCCardClickedHandler;
 	}
 }

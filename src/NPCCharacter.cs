@@ -170,12 +170,12 @@ public class NPCCharacter : MonoBehaviour, INPCCharacter
 				canMove = true;
 				PlayState (walk);
 			} else {
-				DisptachToEnemy (npcChar);
+				DispatchToEnemy (npcChar);
 			}
 		}
 	}
 
-	protected void DisptachToEnemy (INPCCharacter npcChar)
+	protected void DispatchToEnemy (INPCCharacter npcChar)
 	{
 		// A copy: a kill removes the enemy from the list while it is being walked.
 		foreach (IEnemyCharacter enemy in enemyColliders.ToArray ()) {

@@ -33,7 +33,7 @@ public class NPCHudUI : MonoBehaviour
 	}
 
 	/// <summary>Elixir gathered since the HUD was shown.</summary>
-	public float CurrentMilkPorgress { get { return currentMilkProgress; } }
+	public float CurrentMilkProgress { get { return currentMilkProgress; } }
 
 	public void Show ()
 	{

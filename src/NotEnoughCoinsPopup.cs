@@ -20,7 +20,7 @@ public class NotEnoughCoinsPopup : PopupBase {
         buy.onClick.AddListener(OnBuyHandler);
 
         // Static event: it must be removed in RemoveEvents or a destroyed popup stays subscribed.
-        ShopInfoPanel.NotEnoghCoins += OnNotEnoughCoinsHandler;
+        ShopInfoPanel.NotEnoughCoins += OnNotEnoughCoinsHandler;
     }
 
     private void OnNotEnoughCoinsHandler(string from)
@@ -50,7 +50,7 @@ public class NotEnoughCoinsPopup : PopupBase {
 
         okay.onClick.RemoveListener(OnOkayHandler);
         buy.onClick.RemoveListener(OnBuyHandler);
-        ShopInfoPanel.NotEnoghCoins -= OnNotEnoughCoinsHandler;
+        ShopInfoPanel.NotEnoughCoins -= OnNotEnoughCoinsHandler;
 
     }
 }

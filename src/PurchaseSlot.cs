@@ -18,7 +18,7 @@ public class PurchaseSlot : MonoBehaviour {
 
     private string productId;
 
-    public static event PurchaseSlotEvent PurchaseBegine;
+    public static event PurchaseSlotEvent PurchaseBegin;
 
     /// <summary>
     /// Adds a click listener on each call, so calling it twice buys twice per tap; OnDestroy
@@ -50,9 +50,9 @@ public class PurchaseSlot : MonoBehaviour {
     private void BuyItem()
     {
         // Only raises the event; the store purchase itself is done by the subscriber.
-        if(PurchaseBegine != null)
+        if(PurchaseBegin != null)
         {
-            PurchaseBegine(productId);
+            PurchaseBegin(productId);
         }
         ConsoleApp.Log("PurchaseSlotEvent:: purchasing product with id: " + productId);
     }

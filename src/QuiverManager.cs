@@ -18,7 +18,7 @@ public class QuiverManager : MonoBehaviour
 	public void InitializeData ()
 	{
 		weapon = WeaponsManager.Instance.GetWeaponByName (name);
-		MaxQuiver = weapon.TotalQuever;
+		MaxQuiver = weapon.TotalQuiver;
 		QuiverFiller ();
 	}
 

@@ -53,7 +53,7 @@ public class RevivePopup : PopupBase {
 
 		GameData.Instance.Potions -= cost;
 		mainChar.AttemptCount++;
-		mainChar.HandlePosionResponse (true);
+		mainChar.HandlePotionResponse (true);
 	}
 
 	private void OnNoHandler ()
@@ -61,7 +61,7 @@ public class RevivePopup : PopupBase {
 		SFXManager.Instance.PlaySoundTap ();
 		Hide ();
 
-		mainChar.HandlePosionResponse (false);
+		mainChar.HandlePotionResponse (false);
 	}
 
 	protected override void RemoveEvents ()

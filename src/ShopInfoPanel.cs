@@ -62,7 +62,7 @@ public class ShopInfoPanel : MonoBehaviour {
 
 	private SlotsButton slot;
 
-    public static event ShopInfoPanelEvent NotEnoghCoins;
+    public static event ShopInfoPanelEvent NotEnoughCoins;
 
     private void Awake()
     {
@@ -215,7 +215,7 @@ public class ShopInfoPanel : MonoBehaviour {
 			Weapon w = WeaponsManager.Instance.GetWeaponByName (_itemName);
 			if (w.Id == 1) {
                 quantityTitleText.text = "Quiver count";
-                quantityText.text = w.TotalQuever.ToString();
+                quantityText.text = w.TotalQuiver.ToString();
             }   
 			else
             {
@@ -313,8 +313,8 @@ public class ShopInfoPanel : MonoBehaviour {
             {
                 print("you need " + (w.BuyCost - GameData.Instance.Coins) + " more coins to buy this");
 
-                if (NotEnoghCoins != null)
-                    NotEnoghCoins("weapon_purchase");
+                if (NotEnoughCoins != null)
+                    NotEnoughCoins("weapon_purchase");
             }
         }
         else
@@ -362,8 +362,8 @@ public class ShopInfoPanel : MonoBehaviour {
             {
                 print("you need " + (w.RequiredCoinsForAmmoCountChange - GameData.Instance.Coins) + " more coins to buy this");
 
-                if (NotEnoghCoins != null)
-                    NotEnoghCoins("weapon_purchase");
+                if (NotEnoughCoins != null)
+                    NotEnoughCoins("weapon_purchase");
             }
         }
     }
@@ -390,8 +390,8 @@ public class ShopInfoPanel : MonoBehaviour {
         }  
         else
         {
-            if (NotEnoghCoins != null)
-                NotEnoghCoins("npc_purchase");
+            if (NotEnoughCoins != null)
+                NotEnoughCoins("npc_purchase");
 
             print("need more " + (npc.BuyCost - GameData.Instance.Coins) + " coins to purchase");
         }
@@ -453,8 +453,8 @@ public class ShopInfoPanel : MonoBehaviour {
         }
         else
         {
-            if (NotEnoghCoins != null)
-                NotEnoghCoins("weapon_upgrade");
+            if (NotEnoughCoins != null)
+                NotEnoughCoins("weapon_upgrade");
             print("need more coins: " + (w.RequiredCoinsForLevelupgrade - GameData.Instance.Coins));
         }
         // Runs on both branches, refreshing the ammo cost after success or failure.
@@ -493,8 +493,8 @@ public class ShopInfoPanel : MonoBehaviour {
         }
         else
         {
-            if (NotEnoghCoins != null)
-                NotEnoghCoins("npc_upgrade");
+            if (NotEnoughCoins != null)
+                NotEnoughCoins("npc_upgrade");
             print("need more " + (npc.BuyCost - GameData.Instance.Coins) + " coins to purchase");
         }
     }

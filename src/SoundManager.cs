@@ -51,7 +51,7 @@ public class SoundManager : MonoBehaviour {
 		}
 		// This also subscribes on a copy that is being destroyed. OnDestroy removes the handler
 		// again.
-		Penguin.PenguinFreezed += OnPenguineFreez;
+		Penguin.PenguinFreezed += OnPenguinFreeze;
 		audioSource = GetComponent<AudioSource>();
 	}
 
@@ -169,17 +169,17 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 
-	protected virtual void OnPenguineFreez(bool freez){
+	protected virtual void OnPenguinFreeze(bool freeze){
 		if (audioSource != null)
 		{
 			// Freezing halves the pitch, which also slows the playback. Unfreezing restores 1.0.
-			audioSource.pitch = freez ? 0.5f : 1.0f;
+			audioSource.pitch = freeze ? 0.5f : 1.0f;
 		}
 
 	}
 
 	void OnDestroy(){
-		Penguin.PenguinFreezed -= OnPenguineFreez;
+		Penguin.PenguinFreezed -= OnPenguinFreeze;
 	}
 
 }

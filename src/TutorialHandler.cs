@@ -58,7 +58,7 @@ public class TutorialHandler : MonoBehaviour {
 		} 
 		else { 
 			_instance = this; 
-			PauseUI.REPLAY += OnGameRaplayHandler;
+			PauseUI.REPLAY += OnGameReplayHandler;
 			PauseUI.SHOW_MAIN_MENU += OnShowMainMenuHandler;
 			DontDestroyOnLoad(this);
 		}
@@ -129,7 +129,7 @@ public class TutorialHandler : MonoBehaviour {
 		return null;
 	}
 	/// <summary>
-	/// Stops ShowTutorialStepThree so that it cannot show or complete hints after the player leaves
+	/// Stops ShowTutorialStepTwo so that it cannot show or complete hints after the player leaves
 	/// the run, and raises END in its place.
 	/// </summary>
 	private void OnShowMainMenuHandler(){
@@ -143,7 +143,7 @@ public class TutorialHandler : MonoBehaviour {
 	/// <summary>
 	/// Same reset as leaving for the main menu.
 	/// </summary>
-	private void OnGameRaplayHandler(){
+	private void OnGameReplayHandler(){
 		StopAllCoroutines ();
 		StopEvent ();
 		foreach (Transform t in uiObjecs) {
@@ -192,7 +192,7 @@ public class TutorialHandler : MonoBehaviour {
 			case 2:
 				animationName = "Tap";
 				// Step 2 raises START(true). END(false) follows from StopEvent when
-				// ShowTutorialStepThree ends.
+				// ShowTutorialStepTwo ends.
 				if (START != null) {
 					START (true);
 				}
@@ -206,9 +206,9 @@ public class TutorialHandler : MonoBehaviour {
 					mr.sortingLayerName = armature.sortingLayerName;
 					mr.sortingOrder = armature.sortingOrder;
 					mesh.text = GetUnfinishedTutorialById(step).Description;
-					// Step 2 hands off to ShowTutorialStepThree, which hides this hint, shows it
+					// Step 2 hands off to ShowTutorialStepTwo, which hides this hint, shows it
 					// again and completes step 2 itself.
-					StartCoroutine (ShowTutorialStepThree (uiObjecs [step - 1], animations, displayObject));
+					StartCoroutine (ShowTutorialStepTwo (uiObjecs [step - 1], animations, displayObject));
 
 					string analyticsName = "tutorialStart";
 					Dictionary<string,object> param = new Dictionary<string,object> ();
@@ -300,7 +300,7 @@ public class TutorialHandler : MonoBehaviour {
 	/// Timeline: hidden for 2.5 s, then two Tap plays 1.5 s apart, about 5.5 s in all. With
 	/// displayObject, the hint drops 3 units over 1 s on each pass.
 	/// </summary>
-	IEnumerator ShowTutorialStepThree(Transform t, DragonBones.Animation animator, Transform displayObject =null){
+	IEnumerator ShowTutorialStepTwo(Transform t, DragonBones.Animation animator, Transform displayObject =null){
 		t.gameObject.SetActive (false);
 		yield return new WaitForSeconds (2.5f);
 		t.gameObject.SetActive (true);
@@ -380,7 +380,7 @@ public class TutorialHandler : MonoBehaviour {
 
 
 	void OnDestroy(){
-		PauseUI.REPLAY -= OnGameRaplayHandler;
+		PauseUI.REPLAY -= OnGameReplayHandler;
 		PauseUI.SHOW_MAIN_MENU -= OnShowMainMenuHandler;
 	}
 }

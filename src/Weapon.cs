@@ -71,7 +71,7 @@ public class Weapon
 		}
 	}
 
-	public int TotalQuever {
+	public int TotalQuiver {
 		get { return totalQuiver; }
 	}
 

@@ -32,7 +32,7 @@ public class DataTests : IDisposable
 		GameData.Instance.Initialize();
 		Assert.Equal(500, GameData.Instance.Coins);
 		Assert.Equal(5, GameData.Instance.Potions);
-		Assert.Equal(5, GameData.Instance.ReplayCoinsDevider);
+		Assert.Equal(5, GameData.Instance.ReplayCoinsDivider);
 		Assert.True(GameData.Instance.IsSoundOn);
 
 		GameData.Instance.IsSoundOn = false;

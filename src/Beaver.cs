@@ -11,9 +11,8 @@ public class Beaver : NPCCharacter
 	{
 	}
 
-	protected override
 	// When entering the trigger
-	void OnTriggerEnter2D (Collider2D other)
+	protected override void OnTriggerEnter2D (Collider2D other)
 	{
 		if (other.tag.Equals ("enemy")) {
 			IEnemyCharacter enemy = other.GetComponent<IEnemyCharacter> ();

@@ -59,8 +59,8 @@ public class BonusDaysData
 				// today and writes it back with the current streak.
 				foreach (DataRow row in rows)
 				{
-					object i = row["last_played"];
-					if (i == null)
+					object lastPlayed = row["last_played"];
+					if (lastPlayed == null)
 					{
 						lastPlayedDate = DateTime.Now.ToString("yyyy-MM-dd");
 						UpdateDates();

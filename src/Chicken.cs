@@ -25,8 +25,8 @@ public class Chicken : NPCCharacter
 				
 		case "start":
 			break;
-		case "loopComplete":
-			// Start animtaion
+		case EventObject.LOOP_COMPLETE:
+			// Start animation
 			if (eventObject.animationState.name == appear) {
 				canMove = true;
 				// Play walk
@@ -43,9 +43,8 @@ public class Chicken : NPCCharacter
 		}
 	}
 
-	protected override
 	// When entering the trigger
-	void OnTriggerEnter2D (Collider2D other)
+	protected override void OnTriggerEnter2D (Collider2D other)
 	{
 
 		// Dead chickens and the named flying bullet do not start a fight.

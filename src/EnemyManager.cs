@@ -182,7 +182,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			Spawn (row);
 			spawnCount++;
 			if (spawnCount == pouchAt && coinPouch != null) {
-				pouch = Instantiate (coinPouch, coinPouchPosition, Quaternion.identity) as CoinPouchHandler;
+				pouch = Instantiate (coinPouch, coinPouchPosition, Quaternion.identity);
 			}
 		}
 		while (bossData.Count > 0 && waited < Convert.ToSingle (bossData [0] ["delay"])) {
@@ -205,7 +205,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			Debug.LogWarning ("EnemyManager: no prefab for " + enemyName);
 			return;
 		}
-		EnemyCharacter enemy = Instantiate (prefab) as EnemyCharacter;
+		EnemyCharacter enemy = Instantiate (prefab);
 		enemy.Initialize (Convert.ToInt32 (row ["id"]), enemyName, Convert.ToDouble (row ["health"]),
 			Convert.ToBoolean (row ["can_fly"].ToString ()), Convert.ToDouble (row ["speed"]), Convert.ToDouble (row ["interval"]),
 			Convert.ToDouble (row ["damage"]), Convert.ToDouble (row ["stop_at"]), Convert.ToBoolean (row ["can_shoot"].ToString ()),

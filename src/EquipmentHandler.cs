@@ -174,28 +174,28 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
                 if (isEquip)
                     equipedItems.Add(itemName);
 
-                NPCCharacter npcCharacter1 = null;
+                NPCCharacter npcCharacter = null;
                 if (equipedItems.Count > 0)
                 {
-                    // Assumes every name resolves to an NPC; an unknown name makes npcCharacter1
+                    // Assumes every name resolves to an NPC; an unknown name makes npcCharacter
                     // null and .Id throws.
-                    npcCharacter1 = NPCManager.Instance.GetNpcCharacterByName(equipedItems[0]);
-                    query += "'" + npcCharacter1.Id + "'";
+                    npcCharacter = NPCManager.Instance.GetNpcCharacterByName(equipedItems[0]);
+                    query += "'" + npcCharacter.Id + "'";
                 }
                 if (equipedItems.Count >= 2)
                 {
-                    npcCharacter1 = NPCManager.Instance.GetNpcCharacterByName(equipedItems[1]);
-                    query += ",'" + npcCharacter1.Id + "'";
+                    npcCharacter = NPCManager.Instance.GetNpcCharacterByName(equipedItems[1]);
+                    query += ",'" + npcCharacter.Id + "'";
                 }
                 if (equipedItems.Count >= 3)
                 {
-                    npcCharacter1 = NPCManager.Instance.GetNpcCharacterByName(equipedItems[2]);
-                    query += ",'" + npcCharacter1.Id + "'";
+                    npcCharacter = NPCManager.Instance.GetNpcCharacterByName(equipedItems[2]);
+                    query += ",'" + npcCharacter.Id + "'";
                 }
                 if (equipedItems.Count >= 4)
                 {
-                    npcCharacter1 = NPCManager.Instance.GetNpcCharacterByName(equipedItems[3]);
-                    query += ",'" + npcCharacter1.Id + "'";
+                    npcCharacter = NPCManager.Instance.GetNpcCharacterByName(equipedItems[3]);
+                    query += ",'" + npcCharacter.Id + "'";
                 }
                 // With an empty list this yields "IN ()", which matches no rows.
                 query += ")";
@@ -267,12 +267,12 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
 				WeaponsManager.Instance.ParseMainCharWeapons ();
 
 				string[] weapons = WeaponsManager.Instance.MainCharWeapons;
-				foreach (string itemD in weapons) {
-					if (itemD != null) {
-						Weapon w = WeaponsManager.Instance.GetWeaponByName (itemD);
+				foreach (string weaponName in weapons) {
+					if (weaponName != null) {
+						Weapon w = WeaponsManager.Instance.GetWeaponByName (weaponName);
 						if (w != null) {
 							if (w.IsPrimary) {
-								items.Add (itemD);
+								items.Add (weaponName);
 							}
 						}
 					}
@@ -283,13 +283,13 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
 				WeaponsManager.Instance.ParseMainCharWeapons ();
 
 				string[] weapons2 = WeaponsManager.Instance.MainCharWeapons;
-				foreach (string itemD in weapons2) {
-					if (itemD != null) {
-						Weapon w = WeaponsManager.Instance.GetWeaponByName (itemD);
+				foreach (string weaponName in weapons2) {
+					if (weaponName != null) {
+						Weapon w = WeaponsManager.Instance.GetWeaponByName (weaponName);
 						// Unlike case 0 there is no null check on w, so an unknown weapon name
 						// throws here.
 						if (!w.IsPrimary) {
-							items.Add (itemD);
+							items.Add (weaponName);
 						}
 					}
 				}
@@ -341,10 +341,6 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
     public bool isEquiped(string itemName)
     {
         return equipedItems.Contains(itemName);
-    }
-
-    private void UnequipItem(string itemName)
-    {
     }
 
     public override void OnDestroy()

@@ -154,10 +154,10 @@ public class GameInit : MonoBehaviour
 
     private void InitializePlayerData()
     {
-        MainChar temp = Instantiate(mainChar) as MainChar;
+        MainChar player = Instantiate(mainChar);
         // The spawned player gets a back reference to this session.
-        temp.gameInit = this;
-        temp.Initialize();
+        player.gameInit = this;
+        player.Initialize();
     }
 
     private void InitializeWeaponsData()

@@ -30,7 +30,7 @@ public class GiveAwayWeapon : MonoBehaviour {
 
     public override string ToString()
     {
-        return string.Format(gameObject.name.ToString());
+        return gameObject.name;
     }
 
     public void Initialize(string paramName, int count, GiveAwayWeaponHolder parentRef, HudUI hudUI)
@@ -59,15 +59,12 @@ public class GiveAwayWeapon : MonoBehaviour {
     {
         if(paramName == "Coin")
         {
-            CallBackScript msg;
-            msg = MessagePool.Instance.GetPooledObject();
+            CallBackScript msg = MessagePool.Instance.GetPooledObject();
             msg.transform.position = transform.position;
-            int temp = count;
             // The popup shows the reduced amount on replay of a cleared level, but the event still
             // passes the full count: 30 with divider 3 displays 10.
-            temp = RootUI.cleared ? temp / GameData.Instance.ReplayCoinsDivider : temp;
-            String message = temp.ToString();
-            msg.Tween(message);
+            int shown = RootUI.cleared ? count / GameData.Instance.ReplayCoinsDivider : count;
+            msg.Tween(shown.ToString());
             if (CoinsReceived != null)
             {
                 CoinsReceived(count);
@@ -104,11 +101,8 @@ public class GiveAwayWeapon : MonoBehaviour {
         {
             database = new SqliteDatabase(GameData.DATABASE_NAME);
         }
-        string table;
-        string query;
-        table = "Weapons";
-        query = string.Empty;
-        query = "select * from " + table;
+        string table = "Weapons";
+        string query = "select * from " + table;
         DataTable data = database.ExecuteQuery(query);
         List<DataRow> rows = data.Rows;
         int counts = 0;
@@ -131,11 +125,6 @@ public class GiveAwayWeapon : MonoBehaviour {
             Collect(paramName, transform);
         }
     }
-    void OnDestroy()
-    {
-        
-    }
-
     /// <summary>
     /// Showing the sprite also starts the fly-to-HUD animation for coin, health and potion drops,
     /// matched by GameObject name.

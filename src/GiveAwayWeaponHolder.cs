@@ -66,7 +66,6 @@ public class GiveAwayWeaponHolder : MonoBehaviour
         {
             Added(gaw != null ? gaw.WeaponInstance : null);
         }
-        tutorial = null;
         tutorial = TutorialHandler.Instance.GetUnfinishedTutorialById(5);
 
         if (tutorial != null)

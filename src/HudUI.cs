@@ -77,7 +77,7 @@ public class HudUI : MonoBehaviour{
     /// </summary>
     private void OnGiveAwayWeaponCollect(string param, Transform giveAway)
     {
-        if ((param == "Health" || param == "Coin" || param == "Potions"))
+        if (param == "Health" || param == "Coin" || param == "Potions")
         {
             Vector2 screenPosition = Vector2.zero;
             switch (param)

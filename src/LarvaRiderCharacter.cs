@@ -84,7 +84,7 @@ public class LarvaRiderCharacter : EnemyCharacter
                         animator.Play(jumpState, 1);
                         if(BlastAnimation!=null)
                         {
-                            ArmatureComponentRemoveScript armatureComponentRemoveScript=Instantiate(BlastAnimation, transform.position, Quaternion.identity) as ArmatureComponentRemoveScript;
+                            ArmatureComponentRemoveScript armatureComponentRemoveScript=Instantiate(BlastAnimation, transform.position, Quaternion.identity);
                             if(armatureComponentRemoveScript!=null)
                             {
                                 armatureComponentRemoveScript.Initialize(blastState);
@@ -155,7 +155,7 @@ public class LarvaRiderCharacter : EnemyCharacter
             animator.Play(jumpState, 1);
             if(BlastAnimation!=null)
             {
-                ArmatureComponentRemoveScript armatureComponentRemoveScript=Instantiate(BlastAnimation, transform.position, Quaternion.identity) as ArmatureComponentRemoveScript;
+                ArmatureComponentRemoveScript armatureComponentRemoveScript=Instantiate(BlastAnimation, transform.position, Quaternion.identity);
                 if(armatureComponentRemoveScript!=null)
                 {
                     armatureComponentRemoveScript.Initialize(blastState);

@@ -275,17 +275,16 @@ public class MainChar : MonoBehaviour
 	{
 		int bonus = GameData.Instance.Multikill;
 		
-		GameObject instance = UnityEngine.Object.Instantiate( TapObjectPool.Instance.multikillObject, data.Position, Quaternion.identity ) as GameObject;
+		GameObject instance = UnityEngine.Object.Instantiate( TapObjectPool.Instance.multikillObject, data.Position, Quaternion.identity );
 		// Multikill bonuses are reduced by the same replay divider as kill coins.
 		instance.GetComponent< MultikillReleaseScript >().Initialize( "Multikill_Text" );		bonus = RootUI.cleared ? bonus / GameData.Instance.ReplayCoinsDivider : bonus;
 
 		RoundCoins += bonus;
 
-		CallBackScript instance2 = MessagePool.Instance.GetPooledObject();
-		instance2.transform.position = data.Position;
+		CallBackScript message = MessagePool.Instance.GetPooledObject();
+		message.transform.position = data.Position;
 		
-		string text2 = bonus.ToString();
-		instance2.Tween(text2);
+		message.Tween(bonus.ToString());
 
 		bonusEarned += bonus;
 
@@ -396,11 +395,10 @@ public class MainChar : MonoBehaviour
 		coinsEarned += earning;
 		RoundCoins += earning;
 
-		CallBackScript instance2 = MessagePool.Instance.GetPooledObject();
-		instance2.transform.position = Position;
+		CallBackScript message = MessagePool.Instance.GetPooledObject();
+		message.transform.position = Position;
 		
-		string text2 = earning.ToString();
-		instance2.Tween(text2);
+		message.Tween(earning.ToString());
 		
 		// Reaching TotalEnemy kills ends the round as a win, once.
 		if (enemyKilled == BitStrap.Singleton<EnemyManager>.Instance.TotalEnemy) {
@@ -488,7 +486,7 @@ public class MainChar : MonoBehaviour
 
 			// The angle is measured from the hand to the tap point. Taps more than 90 degrees to
 			// either side fall behind the character and do not shoot.
-			float angle = Mathf.Atan2( force.y, force.x ) * Mathf.Rad2Deg - 0;
+			float angle = Mathf.Atan2( force.y, force.x ) * Mathf.Rad2Deg;
 
 			if( colliderHit != null && colliderHit.tag.Equals( "slots" ) ){
 				isPressed = false;
@@ -622,12 +620,12 @@ public class MainChar : MonoBehaviour
 		Vector3 touchedPos = Camera.main.ScreenToWorldPoint( Input.mousePosition );
 		Vector3 force = GetForceFrom( hand.transform.position, touchedPos );
 		
-		float angle = Mathf.Atan2( force.y, force.x ) * Mathf.Rad2Deg - 0;
+		float angle = Mathf.Atan2( force.y, force.x ) * Mathf.Rad2Deg;
 				
 		// Enemies within 1 unit of the tap are marked as hittable before the bullets are created.
-		Collider2D[] hitted = Physics2D.OverlapCircleAll( touchedPos, 1f );
-		if( hitted != null && hitted.Length > 0 ){
-			foreach( Collider2D col in hitted ){
+		Collider2D[] hits = Physics2D.OverlapCircleAll( touchedPos, 1f );
+		if( hits != null && hits.Length > 0 ){
+			foreach( Collider2D col in hits ){
 				IEnemyCharacter character = col.GetComponent< IEnemyCharacter >();
 				
 				if( character != null ){
@@ -664,8 +662,7 @@ public class MainChar : MonoBehaviour
 
 		} else if (current_weapon.Equals ("Handgun") && hudUI.QuiverCounter > 0) {
 			
-			Bullet arrow = null;	
-			arrow = CreateArrow( angle );
+			Bullet arrow = CreateArrow( angle );
 			
 			// The bullet is created before the ammo check, so an empty weapon has its bullet
 			// destroyed here.
@@ -686,9 +683,8 @@ public class MainChar : MonoBehaviour
 
 		} else if (current_weapon.Equals ("M29")) {
 			
-			Bullet arrow = null;
 			float angle2 = angle + UnityEngine.Random.Range( -4f, 4f );
-			arrow = CreateArrow( angle2 );
+			Bullet arrow = CreateArrow( angle2 );
 			
 			if( arrow.Weapon.Count > 0 ){
 
@@ -736,7 +732,7 @@ public class MainChar : MonoBehaviour
 	private Bullet CreateArrow( float angle )
 	{
 
-		Bullet arrow = Instantiate( BulletRef ) as Bullet;
+		Bullet arrow = Instantiate( BulletRef );
 		arrow.Initialize( current_weapon );
 		
 		arrow.transform.SetParent( hand );
@@ -799,7 +795,7 @@ public class MainChar : MonoBehaviour
 		// so they count toward TotalEnemy in the kill handler.
 		if (stayInGame) {
 
-			enemyKilled = enemyKilled + BitStrap.Singleton<EnemyManager>.Instance.RemoveAllEnemy( );
+			enemyKilled += BitStrap.Singleton<EnemyManager>.Instance.RemoveAllEnemy( );
 			NPCManager.Instance.RemoveAllNPC();
 
 			if (weaponUi != null) {

@@ -1,7 +1,4 @@
 using DG.Tweening;
-/// <summary>
-/// Main menu UI.
-/// </summary>
 using UnityEngine;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
@@ -38,9 +35,9 @@ public class MainMenuUI : MonoBehaviour
 	{
 	}
 
-	public void Initialize (RootUI levelSelection)
+	public void Initialize (RootUI rootUI)
 	{
-		rootUI = levelSelection;
+		this.rootUI = rootUI;
 		
 		GameData.Instance.Initialize ();
 

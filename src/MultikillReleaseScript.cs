@@ -16,10 +16,6 @@ public class MultikillReleaseScript : MonoBehaviour
 	DragonBones.Animation
 		animator;
 	
-	void Awake ()
-	{
-	}
-	
 	/// <summary>
 	/// Plays the given animation once. The object destroys itself when the first loop completes.
 	/// </summary>
@@ -29,22 +25,17 @@ public class MultikillReleaseScript : MonoBehaviour
 		if (_armatureComponent != null) {
 			animator = this._armatureComponent.armature.animation;
 			
-			_armatureComponent.AddEventListener ("loopComplete", AnimationEventHandler);
+			_armatureComponent.AddEventListener (EventObject.LOOP_COMPLETE, AnimationEventHandler);
 			if (animator != null) {
 				animator.Play (anim);
 			}
 		}
 	}
 
-	void Start ()
-	{
-		
-	}
-
 	protected virtual void AnimationEventHandler (string type, EventObject eventObject)
 	{
 		switch (type) {
-		case "loopComplete":
+		case EventObject.LOOP_COMPLETE:
 			// Destroying on loopComplete means the animation must not be left looping, or this
 			// handler deletes the object after its first pass.
 			Destroy (gameObject);

@@ -73,10 +73,10 @@ public class PopupBase : MonoBehaviour {
             toggles = new List<Toggle>();
             foreach (UnityEngine.Transform child in transform)
             {
-                Toggle button = child.GetComponent<Toggle>();
-                if (button != null)
+                Toggle toggle = child.GetComponent<Toggle>();
+                if (toggle != null)
                 {
-                    toggles.Add(button);
+                    toggles.Add(toggle);
                 }
             }
         }
@@ -281,9 +281,9 @@ public class PopupBase : MonoBehaviour {
         }
         if (toggles != null && toggles.Count > 0)
         {
-            foreach (Toggle button in toggles)
+            foreach (Toggle toggle in toggles)
             {
-                button.interactable = state;
+                toggle.interactable = state;
             }
         }
     }

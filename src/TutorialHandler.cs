@@ -331,7 +331,7 @@ public class TutorialHandler : MonoBehaviour {
 		yield return new WaitForSeconds (1.5f);
 		if (displayObject != null) {
 			// displayObject is destroyed here, so the caller cannot use it afterwards.
-			Destroy ((displayObject).gameObject);
+			Destroy (displayObject.gameObject);
 		}
 		t.gameObject.SetActive (false);
 

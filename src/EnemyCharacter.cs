@@ -96,7 +96,7 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 		HudUI.GAME_PAUSED += OnGamePausedHandler;
 		PauseUI.GAME_UN_PAUSED += OnGameUnPausedHandler;
 		CardFoundHandler.GAME_PAUSED += OnCardFoundHandler;
-		Penguin.PenguinFreezed += OnPenguinFreezedHandler;
+		Penguin.PenguinFrozen += OnPenguinFrozenHandler;
 	}
 
 	void OnDestroy ()
@@ -104,7 +104,7 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 		HudUI.GAME_PAUSED -= OnGamePausedHandler;
 		PauseUI.GAME_UN_PAUSED -= OnGameUnPausedHandler;
 		CardFoundHandler.GAME_PAUSED -= OnCardFoundHandler;
-		Penguin.PenguinFreezed -= OnPenguinFreezedHandler;
+		Penguin.PenguinFrozen -= OnPenguinFrozenHandler;
 	}
 
 	/// <summary>
@@ -343,7 +343,7 @@ public class EnemyCharacter : MonoBehaviour, IEnemyCharacter
 		UpdateTimeScale ();
 	}
 
-	void OnPenguinFreezedHandler (bool freezed)
+	void OnPenguinFrozenHandler (bool freezed)
 	{
 		frozen = freezed;
 		UpdateTimeScale ();

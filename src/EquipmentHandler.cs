@@ -35,7 +35,7 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
 
         // Subscribed in Awake and removed in OnDestroy, so a handler that is disabled but not
         // destroyed still reacts to equip events.
-        SlotsButton.Equiped += OnSlotButtonEquipHandler;
+        SlotsButton.Equipped += OnSlotButtonEquipHandler;
 	}
 
     /// <summary>
@@ -338,14 +338,14 @@ public class EquipmentHandler : Singleton<EquipmentHandler> {
 		}
 	}
 
-    public bool isEquiped(string itemName)
+    public bool isEquipped(string itemName)
     {
         return equipedItems.Contains(itemName);
     }
 
     public override void OnDestroy()
     {
-        SlotsButton.Equiped -= OnSlotButtonEquipHandler;
+        SlotsButton.Equipped -= OnSlotButtonEquipHandler;
     }
 
 }

@@ -4,12 +4,12 @@ using UnityEngine;
 public delegate void PenguinEvent (bool freezed);
 
 /// <summary>
-/// A thrown Penguin: it freezes the enemies (PenguinFreezed(true)) for freezeTime seconds, then
-/// thaws them (PenguinFreezed(false)) and is gone.
+/// A thrown Penguin: it freezes the enemies (PenguinFrozen(true)) for freezeTime seconds, then
+/// thaws them (PenguinFrozen(false)) and is gone.
 /// </summary>
 public class Penguin : MonoBehaviour
 {
-	public static event PenguinEvent PenguinFreezed;
+	public static event PenguinEvent PenguinFrozen;
 
 	[SerializeField]
 	float freezeTime = 5f;
@@ -19,8 +19,8 @@ public class Penguin : MonoBehaviour
 	IEnumerator Start ()
 	{
 		freezing = true;
-		if (PenguinFreezed != null) {
-			PenguinFreezed (true);
+		if (PenguinFrozen != null) {
+			PenguinFrozen (true);
 		}
 		yield return new WaitForSeconds (freezeTime);
 		Destroy (gameObject);
@@ -29,8 +29,8 @@ public class Penguin : MonoBehaviour
 	/// <summary>Also thaws when the round's clean-up removes the penguin early.</summary>
 	void OnDestroy ()
 	{
-		if (freezing && PenguinFreezed != null) {
-			PenguinFreezed (false);
+		if (freezing && PenguinFrozen != null) {
+			PenguinFrozen (false);
 		}
 	}
 }

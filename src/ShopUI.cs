@@ -49,7 +49,7 @@ public class ShopUI : MonoBehaviour
 		foreach (SlotsButton slot in slots) {
 			slot.gameObject.SetActive (slot.Categorie == categorie);
 			if (slot.Categorie == categorie) {
-				slot.Show (equipmentHandler.isEquiped (slot.ItemName));
+				slot.Show (equipmentHandler.isEquipped (slot.ItemName));
 				if (first == null)
 					first = slot;
 			}
@@ -95,23 +95,23 @@ public class ShopUI : MonoBehaviour
 
 		// Activating first wakes the equipment handler, so this handler runs after its own.
 		gameObject.SetActive (true);
-		SlotsButton.Equiped -= OnEquipedHandler;
-		SlotsButton.Equiped += OnEquipedHandler;
+		SlotsButton.Equipped -= OnEquippedHandler;
+		SlotsButton.Equipped += OnEquippedHandler;
 	}
 
 	/// <summary>
 	/// Equipping one item may unequip another (two primaries, three ammo slots): the toggles follow.
 	/// </summary>
-	private void OnEquipedHandler (string itemName, bool isEquip)
+	private void OnEquippedHandler (string itemName, bool isEquip)
 	{
 		foreach (SlotsButton slot in slots) {
 			if (slot.Categorie == categorie)
-				slot.Show (equipmentHandler.isEquiped (slot.ItemName));
+				slot.Show (equipmentHandler.isEquipped (slot.ItemName));
 		}
 	}
 
 	private void OnDestroy ()
 	{
-		SlotsButton.Equiped -= OnEquipedHandler;
+		SlotsButton.Equipped -= OnEquippedHandler;
 	}
 }

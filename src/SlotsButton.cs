@@ -10,7 +10,7 @@ public delegate void SlotsButtonSelectEvent (string itemName, int categorie, int
 /// </summary>
 public class SlotsButton : MonoBehaviour
 {
-	public static event SlotsButtonEquipEvent Equiped;
+	public static event SlotsButtonEquipEvent Equipped;
 	public static event SlotsButtonSelectEvent Selected;
 
 	[SerializeField]
@@ -31,7 +31,7 @@ public class SlotsButton : MonoBehaviour
 	[SerializeField]
 	private Toggle equipToggle;
 
-	// Set while Show moves the toggle, so that only the player's taps raise Equiped.
+	// Set while Show moves the toggle, so that only the player's taps raise Equipped.
 	private bool showing;
 
 	public string ItemName { get { return itemName; } }
@@ -67,8 +67,8 @@ public class SlotsButton : MonoBehaviour
 	/// </summary>
 	public void OnEquipChanged (bool isOn)
 	{
-		if (!showing && Equiped != null)
-			Equiped (itemName, isOn);
+		if (!showing && Equipped != null)
+			Equipped (itemName, isOn);
 	}
 
 	public void OnWeaponUnlocked ()

@@ -51,7 +51,7 @@ public class SoundManager : MonoBehaviour {
 		}
 		// This also subscribes on a copy that is being destroyed. OnDestroy removes the handler
 		// again.
-		Penguin.PenguinFreezed += OnPenguinFreeze;
+		Penguin.PenguinFrozen += OnPenguinFreeze;
 		audioSource = GetComponent<AudioSource>();
 	}
 
@@ -179,7 +179,7 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	void OnDestroy(){
-		Penguin.PenguinFreezed -= OnPenguinFreeze;
+		Penguin.PenguinFrozen -= OnPenguinFreeze;
 	}
 
 }

@@ -1,4 +1,4 @@
-// Issue 6: the allies, their elixir cards and the card found as a drop, through the host's scene.
+// The allies, their elixir cards and the card found as a drop, through the host's scene.
 using System.Collections.Generic;
 using System.Globalization;
 using DragonBones;

@@ -1,4 +1,4 @@
-// Issue 2: the game's own data classes on a fresh database made from the seed.
+// The game's own data classes on a fresh database made from the seed.
 using System;
 using System.IO;
 using System.Reflection;

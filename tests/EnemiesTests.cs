@@ -1,4 +1,4 @@
-// Issue 5: enemies and waves, through the host's scene.
+// Enemies and waves, through the host's scene.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Issue 3: the menu -> map -> round -> result flow, through the host's commands on a fresh database.
+// The menu -> map -> round -> result flow, through the host's commands on a fresh database.
 using System;
 using System.Globalization;
 using UnityEngine;

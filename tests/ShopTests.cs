@@ -1,4 +1,4 @@
-// Issue 7: the shop (tabs, info panel, unlock/buy/upgrade, popups, in-app packs, equipment), through the host's commands.
+// The shop (tabs, info panel, unlock/buy/upgrade, popups, in-app packs, equipment), through the host's commands.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Issue 4: shooting, quivers, weapon switch, thrown secondaries, drops, multikill, hints 2 and 3.
+// Shooting, quivers, weapon switch, thrown secondaries, drops, multikill, hints 2 and 3.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

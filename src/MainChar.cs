@@ -276,8 +276,9 @@ public class MainChar : MonoBehaviour
 		int bonus = GameData.Instance.Multikill;
 		
 		GameObject instance = UnityEngine.Object.Instantiate( TapObjectPool.Instance.multikillObject, data.Position, Quaternion.identity );
+		instance.GetComponent< MultikillReleaseScript >().Initialize( "Multikill_Text" );
 		// Multikill bonuses are reduced by the same replay divider as kill coins.
-		instance.GetComponent< MultikillReleaseScript >().Initialize( "Multikill_Text" );		bonus = RootUI.cleared ? bonus / GameData.Instance.ReplayCoinsDivider : bonus;
+		bonus = RootUI.cleared ? bonus / GameData.Instance.ReplayCoinsDivider : bonus;
 
 		RoundCoins += bonus;
 
